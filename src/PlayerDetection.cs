@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PlayerDetection : MonoBehaviour
+{
+    public List<GameObject> Players = new List<GameObject>();
+    public bool addToList;
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == "Player" && gameObject.GetComponent<ShieldStats>() == null)
+        {
+            Players.Add(other.gameObject);
+            other.tag = "ArenaCheckedIn";
+        }
+    }
+    private void OnTriggerStay(Collider other)
+    {
+        if (addToList)
+        {
+            if (other.tag == "Player" && gameObject.GetComponent<ShieldStats>() == null)
+            {
+                Players.Add(other.gameObject);
+
+
+            }
+            other.tag = "ArenaCheckedIn";
+
+        }
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        other.tag = "Player";
+        Players.Remove(other.gameObject);
+    }
+
+    
+}

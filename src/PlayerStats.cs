@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Photon.Pun;
+
+
+public class PlayerStats : MonoBehaviourPunCallbacks, IDamageable, IPunObservable
+{
+    [HeaderAttribute("Components")]
+    public PhotonView PV;
+    public PlayerCombat CurrentWeapon;
+    public AudioSource audioSource;
+    public AudioClip healingSFX;
+    [SerializeField] private List<GameObject> classesModel;
+
+
+    [HeaderAttribute("PlayerBasicInfo")]
+    public string nickName;
+    public int currentLevel;
+    public int currentXP;
+
+    [HeaderAttribute("HP/MANA")]
+    public float maxHP;
+    public float currentHP;
+    public float maxMana;
+    public float currentMana;
+
+    [HeaderAttribute("Stats")]
+    public int strength;
+    public int endurance;
+    public int agility;
+    public int wisdown;
+    public int intelligence;
+
+    [HeaderAttribute("Combat")]
+    public int baseDamage;
+    public float attackSpeed;
+    public float movementSpeed;
+    public int Defense;
+
+
+    [HeaderAttribute("Skills")]
+    public int statPoints;
+    public int skillPoints;
+
+    [HeaderAttribute("Active_Class")]
+    public Classes Current_Class;
+    public String ActiveWeapon;
+
+    [HeaderAttribute("Healing Particles")]
+    public GameObject healingParticles;
+
+    
+
+    public enum Classes
+    {
+        Warrior,
+        Mage,
+        Rogue,
+    }
+
+    private void Awake()
+    {
+        if(GetComponent<PlayerCombat>() != null)
+        {
+            CurrentWeapon = GetComponent<PlayerCombat>();
+            ActiveWeapon = CurrentWeapon.currentWeapon.ToString();
+            baseDamage = (int)CurrentWeapon.currentWeapon.weaponDamage;
+
+        }
+
+
+        if (gameObject.GetComponent<PhotonView>() != null)
+        {
+            PV = gameObject.GetComponent<PhotonView>();
+        }
+
+        if (GetComponent<AudioSource>() != null)
+        {
+            audioSource = GetComponent<AudioSource>();
+
+        }
+
+        currentHP = maxHP;
+        currentMana = maxMana;
+    }
+
+    private void Start()
+    {
+        audioSource = GetComponent<AudioSource>();
+
+    }
+
+
+
+    public void Damage(float damage)
+    {
+        if (PV.IsMine)
+        {
+            PV.RPC("Damage_RPC", RpcTarget.All, damage);
+        }
+            
+
+
+        
+    }
+
+
+    [PunRPC]
+    public void Damage_RPC(float damage)
+    {
+        if (GetComponentInChildren<WarriorClass>() != null)
+        {
+            float reductionAmount = damage * 0.3f;
+
+            damage = damage - reductionAmount;
+            currentHP -= damage;
+        }
+        else
+        {
+            currentHP -= damage;
+        }
+
+
+    }
+
+    public void Heal(float HealAmt)
+    {
+        if (PV.IsMine)
+        {
+            PV.RPC("Heal_RPC", RpcTarget.All, HealAmt);
+        }
+    }
+
+    [PunRPC]
+    public void Heal_RPC(float HealAmt)
+    {
+        GameObject healClone = Instantiate(healingParticles, transform.position, transform.rotation);
+        healClone.transform.parent = transform;
+        audioSource.PlayOneShot(healingSFX, 1f);
+        Destroy(healClone, 2);
+        if (currentHP + HealAmt >= maxHP)
+        {
+            currentHP = maxHP;
+        }
+        else
+        {
+            currentHP += HealAmt;
+        }
+    }
+
+
+    public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
+    {
+        if (stream.IsWriting)
+        {
+            stream.SendNext(currentHP);
+
+
+
+
+        }
+        else
+        {
+            currentHP = (float)stream.ReceiveNext();
+            Debug.Log("Getting Data HP");
+        }
+    }
+}
