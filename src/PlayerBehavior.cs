@@ -1,11 +1,11 @@
 /*
- * Holds a BaseClass stats reference set in the inspector; Start and Update do nothing.
+ * Holds a BaseClassPlayer stats reference set in the inspector; Start and Update do nothing.
  */
 using UnityEngine;
 
 public class PlayerBehavior : MonoBehaviour
 {
-    public BaseClass playerStatsInfo;
+    public BaseClassPlayer playerStatsInfo;
 
     // Start is called before the first frame update
     void Start()

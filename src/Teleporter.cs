@@ -10,7 +10,7 @@ public class Teleporter : MonoBehaviour
 {
     public Transform teleportLocation;
     public Animator transitionAnim;
-    public PortalTransition fadeScript;
+    public FadeScript fadeScript;
 
     private void OnTriggerEnter(Collider other)
     {
@@ -24,7 +24,7 @@ public class Teleporter : MonoBehaviour
             {
                 if (other.GetComponent<Photon.Pun.PhotonView>() != null && other.GetComponent<Photon.Pun.PhotonView>().IsMine)
                 {
-                    fadeScript.PortalFadeTransitionIn();
+                    fadeScript.PortalFadeTransition();
                 }
                 // The move runs for every client's copy of the player, not just the owned one, so
                 // each machine places that avatar at the destination.
