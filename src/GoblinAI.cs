@@ -123,7 +123,8 @@ public class GoblinAI : MonoBehaviour
 
     private void Start()
     {
-        if (PhotonNetwork.IsConnected)
+        // A goblin rebuilt from a spawn event has no instantiation data and keeps what OnEvent set.
+        if (PhotonNetwork.IsConnected && gameObject.GetComponent<PhotonView>().InstantiationData != null)
         {
             // Index 1 is damage, 2 aggro radius, 3 view angle, 4 spawn point, 5 a yaw added to the
             // current rotation, 6 the name of the parent object; index 0 is not read. A cast

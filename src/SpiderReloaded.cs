@@ -132,10 +132,11 @@ public class SpiderReloaded : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// When connected, reads spawn settings from the Photon instantiation data: index 1 is bite
+    /// When connected and given instantiation data, reads spawn settings from it: index 1 is bite
     /// damage, 2 the aggro radius, 4 the spawn point, 5 the yaw in degrees and 6 the name passed to
     /// GameObject.Find for the parent. The casts require exactly those types at those indices.
-    /// Offline, the Inspector values stay.
+    /// Offline, or without data (an EnemySpawner spider, one rebuilt from a spawn event), the
+    /// Inspector values stay.
     /// </summary>
     private void Awake()
     {
@@ -144,7 +145,7 @@ public class SpiderReloaded : MonoBehaviour
         transformingTime = 3f;
         isStunned = false;
 
-        if (PhotonNetwork.IsConnected)
+        if (PhotonNetwork.IsConnected && gameObject.GetComponent<PhotonView>().InstantiationData != null)
         {
             object[] objectData = gameObject.GetComponent<PhotonView>().InstantiationData;
 

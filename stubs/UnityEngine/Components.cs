@@ -88,7 +88,7 @@ namespace UnityEngine
 
 namespace UnityEngine.AI
 {
-    /// <summary>Walks straight to its destination at its speed and stops at stoppingDistance.</summary>
+    /// <summary>Walks straight to its destination at its speed, turning at angularSpeed, and stops at stoppingDistance.</summary>
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
@@ -166,7 +166,10 @@ namespace UnityEngine.AI
             Vector3 flat = new Vector3(gap.x, 0, gap.z);
             if (updateRotation && flat.sqrMagnitude > 1e-8f)
             {
-                transform.rotation = Quaternion.LookRotation(flat);
+                // Turns toward the way it walks at angularSpeed degrees a second.
+                Quaternion goal = Quaternion.LookRotation(flat);
+                float angle = Quaternion.Angle(transform.rotation, goal), turn = angularSpeed * Time.deltaTime;
+                transform.rotation = angle <= turn ? goal : Quaternion.Slerp(transform.rotation, goal, turn / angle);
             }
         }
     }
