@@ -526,12 +526,18 @@ namespace UnityEngine
                     }
                 }
                 clone.name = source.name + "(Clone)";
+                // Under a parent the original's local pose is kept, otherwise its world pose.
                 if (parent != null)
                 {
                     clone.transform.SetParent(parent, false);
                 }
-                clone.transform.position = position ?? source.transform.position;
-                clone.transform.rotation = rotation ?? source.transform.rotation;
+                else
+                {
+                    clone.transform.localPosition = source.transform.position;
+                    clone.transform.localRotation = source.transform.rotation;
+                }
+                clone.transform.position = position ?? clone.transform.position;
+                clone.transform.rotation = rotation ?? clone.transform.rotation;
                 beforeAwake?.Invoke(clone);
             }
             finally
