@@ -5,7 +5,6 @@
 using Photon.Pun;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 
 public static partial class World
@@ -22,14 +21,7 @@ public static partial class World
     /// <summary>A bare arena for the bosses: the main camera as the town has it, and the quest manager.</summary>
     public static void BossArena()
     {
-        GameObject camera = Node("Main Camera", null, "MainCamera");
-        camera.AddComponent<Camera>();
-        camera.AddComponent<AudioSource>().clip = Asset<AudioClip>("Heartbeat");
-        PostProcessProfile profile = ScriptableObject.CreateInstance<PostProcessProfile>();
-        profile.AddSettings<Vignette>();
-        camera.AddComponent<PostProcessVolume>().profile = profile;
-        camera.AddComponent<PostP>();
-        camera.transform.position = new Vector3(0, 10, -5);
+        MainCamera();
         Node("QuestManager").AddComponent<QuestManager>();
     }
 

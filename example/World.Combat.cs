@@ -1,30 +1,12 @@
-// Combat pieces the tests reuse, built as the game's assets hold them: the town's main camera, a
-// player's shield, a Mutant's body, a ranger projectile and the networked avatar with its party
-// portrait and hitscan.
+// Combat pieces the tests reuse, built as the game's assets hold them: a player's shield, a
+// Mutant's body, a ranger projectile and the networked avatar with its party portrait and hitscan.
 using Photon.Pun;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 
 public static partial class World
 {
-    /// <summary>The main camera as the town holds it (heartbeat, vignette, PostP), for fights set up without the town.</summary>
-    public static Camera MainCamera()
-    {
-        GameObject camera = Node("Main Camera", null, "MainCamera");
-        camera.SetActive(false);
-        Camera main = camera.AddComponent<Camera>();
-        camera.transform.position = new Vector3(0, 10, -5);
-        camera.AddComponent<AudioSource>().clip = Asset<AudioClip>("Heartbeat");
-        PostProcessProfile profile = ScriptableObject.CreateInstance<PostProcessProfile>();
-        profile.AddSettings<Vignette>();
-        camera.AddComponent<PostProcessVolume>().profile = profile;
-        camera.AddComponent<PostP>();
-        camera.SetActive(true);
-        return main;
-    }
-
     /// <summary>A shield with 100 HP: a trigger box with its Shield push and ShieldStats, awake once built.</summary>
     public static ShieldStats ShieldObject(string tag, Vector3 position, Transform parent = null)
     {

@@ -174,6 +174,7 @@ public class PlayerTests : Scene
     public void ARemoteCopyNeverCastsTakesNoDamageNorMovesTheCamera()
     {
         Host.LoadScene(World.Town);
+        World.Node("PlayerNetManager").AddComponent<PlayerNetManager>();
         PhotonNetwork.ConnectUsingSettings();
         Host.Frame();
         PhotonNetwork.CreateRoom("Room0");

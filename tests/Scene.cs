@@ -1,7 +1,9 @@
-// Shared setup: every test starts the engine afresh with the game's scenes and prefabs
-// (World.Start) and runs alone, since the engine and the network are one per process.
+// Shared setup: every test starts the game afresh, as a new process would (the engine with the
+// game's scenes and prefabs, and the scripts' static fields cleared), and runs alone, since the
+// engine and the network are one per process.
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +14,14 @@ public abstract class Scene : IDisposable
     protected Scene()
     {
         World.Start();
-        PauseScript.isPaused = false;
+        foreach (FieldInfo field in typeof(PlayerController).Assembly.GetTypes()
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
+        {
+            if (!field.IsLiteral && !field.IsInitOnly)
+            {
+                field.SetValue(null, null);
+            }
+        }
     }
 
     /// <summary>A player avatar from the game's prefab, as a scene would hold it.</summary>
