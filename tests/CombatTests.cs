@@ -239,9 +239,7 @@ public class CombatTests : Scene
     {
         GameObject player = Player();
         player.tag = caster;
-        BoxCollider area = player.GetComponent<PlayerCombat>().slowArea;
-        area.gameObject.AddComponent<AoESLow>();
-        area.enabled = true;
+        player.GetComponent<PlayerCombat>().slowArea.enabled = true;
         GameObject other = Player(new Vector3(2, 0, 0));
         other.tag = rival;
         Step();

@@ -211,8 +211,10 @@ public class MenuTests : Scene
     {
         JoinGame();
         GameObject oldRoomController = RoomController.room.gameObject;
+        MultiplayerSetting settings = MultiplayerSetting.multiplayerSettings;
         World.Node("Leave").AddComponent<Disconnect>().DisconnectPlayer();
-        Host.Frames(3);
+        Host.Frames(4);
+        Assert.Equal(new[] { settings }, Object.FindObjectsOfType<MultiplayerSetting>());
         Assert.False(PhotonNetwork.InRoom);
         Assert.Equal(World.MenuIndex, SceneManager.GetActiveScene().buildIndex);
         Assert.True(oldRoomController == null);
