@@ -562,7 +562,6 @@ namespace UnityEngine
             }
             clone.transform.localPosition = source.transform.localPosition;
             clone.transform.localRotation = source.transform.localRotation;
-            clone.transform.localScale = source.transform.localScale;
             map[source] = clone;
             map[source.transform] = clone.transform;
             foreach (Transform child in source.transform.children)
@@ -601,16 +600,6 @@ namespace UnityEngine
             }
             return coroutine;
         }
-
-        internal static void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null)
-            {
-                coroutine.done = true;
-            }
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner) => coroutines.ForEach(c => c.done |= c.owner == owner);
 
         static void Step(Coroutine coroutine)
         {
@@ -780,7 +769,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta * timeScale;
-        public static float unscaledDeltaTime => frameDelta;
         public static float time { get; private set; }
         public static int frameCount { get; private set; }
 
@@ -813,19 +801,16 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition => Host.MousePosition;
-        public static bool GetKey(KeyCode key) => Host.keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => Host.keys.Contains(key) && !Host.lastKeys.Contains(key);
         public static bool GetButton(string buttonName) => Host.buttons.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => Host.buttons.Contains(buttonName) && !Host.lastButtons.Contains(buttonName);
         public static float GetAxis(string axisName) => Host.axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static bool GetMouseButton(int button) => Host.mouseButtons.Contains(button);
         public static bool GetMouseButtonDown(int button) => Host.mouseButtons.Contains(button) && !Host.lastMouseButtons.Contains(button);
     }
 
     public static class Debug
     {
         public static void Log(object message) => Host.Logs.Add(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Host.Logs.Add("Warning: " + message);
 
         public static void LogError(object message)
         {

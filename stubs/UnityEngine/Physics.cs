@@ -20,7 +20,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
         public float mass = 1f;
         public bool freezeRotation;
         public RigidbodyConstraints constraints;

@@ -63,7 +63,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
     }
 
     public class Button : Selectable
