@@ -1,7 +1,8 @@
 /*
  * Lists the lobby's rooms as buttons under this object, one RoomListingScript per room. Each room
  * list update adds a button for a new listed room, renames the ones it names and marks them
- * Updated; a room removed from the list is not, and every button not Updated is dropped.
+ * Updated; a room removed from the list is not, and every button not Updated is dropped. Joining
+ * the lobby brings the whole list, so every button waits for it to name its room again.
  */
 using System.Collections.Generic;
 using Photon.Pun;
@@ -12,6 +13,14 @@ public class RoomLayaoutGroup : MonoBehaviourPunCallbacks
 {
     [SerializeField] private GameObject _roomListingPrefab;
     private List<RoomListingScript> _roomListingButtons = new List<RoomListingScript>();
+
+    public override void OnJoinedLobby()
+    {
+        foreach (RoomListingScript listing in _roomListingButtons)
+        {
+            listing.Updated = false;
+        }
+    }
 
     public override void OnRoomListUpdate(List<RoomInfo> roomList)
     {

@@ -320,13 +320,17 @@ public class CombatTests : Scene
         EnemyHealth health = spider.GetComponent<EnemyHealth>();
         health.Damage(5);
         Assert.Equal(master ? 25 : 30, health.enemyHealth);
+        // The owner's health travels on the send tick: ours to the other client, or theirs to our copy.
+        other.SendStream(spider.GetComponent<PhotonView>(), 20f);
+        Host.Run(0.2f);
+        Assert.Equal(master ? 25f : 20f, master ? other.ReceivedStream(spider.GetComponent<PhotonView>())[0] : health.enemyHealth);
         health.Defeated();
         Step();
         Assert.Equal(master, spider == null);
     }
 
     [Fact]
-    public void EnemyHealthIs10OfflineOr275OnAMutantHealsTo100SerializesAndHidesItsBarAtZero()
+    public void EnemyHealthIs10OfflineOr275OnAMutantHealsTo100AndHidesItsBarAtZero()
     {
         EnemyHealth spider = Spider(Vector3.zero).GetComponent<EnemyHealth>();
         EnemyHealth mutant = Target("Mutant", "Enemy", new Vector3(5, 0, 0)).GetComponent<EnemyHealth>();
@@ -334,10 +338,6 @@ public class CombatTests : Scene
         Assert.Equal(275, mutant.enemyHealth);
         spider.Heal(95);
         Assert.Equal(100, spider.enemyHealth);
-        PhotonStream stream = new PhotonStream(true, null);
-        spider.OnPhotonSerializeView(stream, default);
-        mutant.OnPhotonSerializeView(new PhotonStream(false, stream.ToArray()), default);
-        Assert.Equal(100, mutant.enemyHealth);
         spider.Damage(100);
         Step();
         Assert.False(spider.barPrefab.activeSelf);

@@ -298,10 +298,9 @@ public class EnemyTests : Scene
             new object[] { 30f, 6f, 10f, 90f, spawner.transform.position, 0f, "SpiderSpawner" });
         Host.Frame();
         Assert.Equal(spider, spawner.HeyMonster);
-        spawner.OnPhotonSerializeView(new PhotonStream(false, new object[] { 7.5f }), new PhotonMessageInfo());
-        PhotonStream sent = new PhotonStream(true, null);
-        spawner.OnPhotonSerializeView(sent, new PhotonMessageInfo());
-        Assert.Equal(new object[] { 7.5f }, sent.ToArray());
+        host.SendStream(spawner.GetComponent<PhotonView>(), 7.5f);
+        Host.Run(0.2f);
+        Assert.Equal(7.5f, spawner.respawnCurrentTime);
     }
 
     // D7

@@ -79,16 +79,6 @@ public class MenuTests : Scene
 
     // A3
     [Fact]
-    public void PlayJoinsAnOpenRoomOfAnotherPlayer()
-    {
-        PhotonServer.Connect("Bob").CreateRoom("Bob's room", new RoomOptions { MaxPlayers = 4 });
-        Room room = JoinGame();
-        Assert.Equal("Bob's room", room.Name);
-        Assert.Equal(2, PhotonNetwork.LocalPlayer.ActorNumber);
-        Assert.False(PhotonNetwork.IsMasterClient);
-    }
-
-    [Fact]
     public void PlayCreatesRoom0AndOnAnotherFailureRoom1()
     {
         Assert.Equal("Room0", JoinGame().Name);
@@ -155,6 +145,51 @@ public class MenuTests : Scene
     }
 
     [Fact]
+    public void LobbyDropsFullAndClosedRoomsAndListsOneThatReopens()
+    {
+        RemoteClient bob = PhotonServer.Connect("Bob"), ann = PhotonServer.Connect("Ann");
+        bob.CreateRoom("Bob's room", new RoomOptions { MaxPlayers = 2 });
+        ann.CreateRoom("Ann's room");
+        MainMenu("Hero");
+        Fade.OpenLobbyMenu();
+        Host.Frames(2);
+        Transform list = Find("RoomList").transform;
+        Assert.Equal(2, list.childCount);
+
+        PhotonServer.Connect("Cid").JoinRoom("Bob's room");
+        ann.CurrentRoom.IsOpen = false;
+        Host.Frames(2);
+        Assert.Equal(0, list.childCount);
+
+        ann.CurrentRoom.IsOpen = true;
+        Host.Frames(2);
+        Assert.Equal("Ann's room", list.GetChild(0).GetComponent<RoomListingScript>().RoomName);
+        Assert.Equal(1, list.childCount);
+    }
+
+    [Fact]
+    public void LobbyReopenedAfterARoomClosedListsOnlyOpenRoomsAndJoinsOnClick()
+    {
+        RemoteClient bob = PhotonServer.Connect("Bob"), ann = PhotonServer.Connect("Ann");
+        bob.CreateRoom("Bob's room");
+        ann.CreateRoom("Ann's room");
+        MainMenu("Hero");
+        Fade.OpenLobbyMenu();
+        Host.Frames(2);
+        Fade.CloseLobbyMenu();
+        ann.CurrentRoom.IsOpen = false;
+        Host.Frames(2);
+
+        Fade.OpenLobbyMenu();
+        Host.Frames(2);
+        Transform list = Find("RoomList").transform;
+        Assert.Equal(new[] { "Bob's room" }, list.Cast<Transform>().Select(t => t.GetComponent<RoomListingScript>().RoomName));
+        list.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        Host.Frames(2);
+        Assert.Equal("Bob's room", PhotonNetwork.CurrentRoom.Name);
+    }
+
+    [Fact]
     public void LobbyClickDoesNothingWhenNotConnected()
     {
         MainMenu();
@@ -165,11 +200,20 @@ public class MenuTests : Scene
         Assert.False(PhotonNetwork.InRoom);
     }
 
-    // A6
-    [Fact]
-    public void JoiningLoadsTheTownWithNetPlayerAndAvatarAtASpawnPoint()
+    // A3, A6: Play creates a room as master, or joins another player's room and follows its master into the town.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void JoiningLoadsTheTownWithNetPlayerAndAvatarAtASpawnPoint(bool othersRoom)
     {
-        JoinGame();
+        if (othersRoom)
+        {
+            RemoteClient bob = PhotonServer.Connect("Bob");
+            bob.CreateRoom("Bob's room", new RoomOptions { MaxPlayers = 4 });
+            bob.LoadLevel(World.Town);
+        }
+        Assert.Equal(othersRoom ? "Bob's room" : "Room0", JoinGame().Name);
+        Assert.Equal(othersRoom, !PhotonNetwork.IsMasterClient);
         Assert.Equal(World.Town, SceneManager.GetActiveScene().name);
         GameObject avatar = GameObject.FindGameObjectWithTag("Player");
         Assert.True(avatar.GetComponent<PhotonView>().IsMine);
@@ -220,6 +264,7 @@ public class MenuTests : Scene
         Assert.True(oldRoomController == null);
         Assert.Null(Find("UIManager"));
         Assert.Null(Find("QuestManager"));
+        Assert.Equal(Color.green, Find("LobbyButton").GetComponent<Image>().color);
     }
 
     [Fact]

@@ -226,14 +226,23 @@ public class PlayerTests : Scene
     }
 
     [Fact]
-    public void HealthTravelsInTheViewsStream()
+    public void HealthWrittenByItsOwnerReachesTheOtherCopyOnTheSendTick()
     {
-        PlayerStats owner = Town().GetComponent<PlayerStats>(), copy = Player().GetComponent<PlayerStats>();
-        owner.currentHP = 42;
-        PhotonStream stream = new PhotonStream(true, null);
-        owner.OnPhotonSerializeView(stream, default);
-        copy.OnPhotonSerializeView(new PhotonStream(false, stream.ToArray()), default);
-        Assert.Equal(42, copy.currentHP);
+        RemoteClient bob = PhotonServer.Connect("Bob");
+        bob.CreateRoom("Arena");
+        PhotonNetwork.ConnectUsingSettings();
+        Host.Frame();
+        PhotonNetwork.JoinRoom("Arena");
+        Host.Frame();
+        Host.LoadScene(World.Town);
+        PlayerStats ours = PhotonNetwork.Instantiate("Prefabs/Player_Prefab/Player", Vector3.zero, Quaternion.identity).GetComponent<PlayerStats>();
+        PlayerStats bobs = bob.Instantiate("Prefabs/Player_Prefab/Player", new Vector3(5, 0, 0), Quaternion.identity).GetComponent<PlayerStats>();
+        Host.Frame();
+        ours.currentHP = 42;
+        Host.Run(0.2f);
+        bob.SendStream(bobs.GetComponent<PhotonView>(), bob.ReceivedStream(ours.GetComponent<PhotonView>()));
+        Host.Run(0.2f);
+        Assert.Equal(42, bobs.currentHP);
     }
 
     // B7

@@ -18,6 +18,7 @@ namespace Photon.Pun
         private static readonly Queue<Action> callbacks = new Queue<Action>();
         private static bool connected;
         private static int roomCountSeen;
+        private static float nextSend;
 
         internal static bool InLobby { get; private set; }
 
@@ -36,6 +37,7 @@ namespace Photon.Pun
         }
 
         public static bool AutomaticallySyncScene { get; set; }
+        public static int SerializationRate { get; set; } = 10;
         public static bool IsConnected => connected;
         public static Room CurrentRoom => LocalPlayer.room;
         public static bool InRoom => CurrentRoom != null;
@@ -105,7 +107,7 @@ namespace Photon.Pun
             return QueueMatchmaking("JoinLobby", () =>
             {
                 InLobby = true;
-                List<RoomInfo> roomList = PhotonServer.rooms.Where(r => r.IsVisible).Select(r => new RoomInfo(r, false)).ToList();
+                List<RoomInfo> roomList = PhotonServer.rooms.Select(r => new RoomInfo(r, false)).Where(r => !r.RemovedFromList).ToList();
                 Deliver<ILobbyCallbacks>(t => t.OnJoinedLobby());
                 Deliver<ILobbyCallbacks>(t => t.OnRoomListUpdate(roomList));
             });
@@ -159,18 +161,22 @@ namespace Photon.Pun
                     return;
                 LeaveCurrentRoom();
                 Deliver<IMatchmakingCallbacks>(t => t.OnLeftRoom());
+                // The client then goes back to the master server, which takes another exchange.
+                operations.Enqueue(() =>
+                {
+                    if (connected && !InRoom)
+                        Deliver<IConnectionCallbacks>(t => t.OnConnectedToMaster());
+                });
             });
             return true;
         }
 
+        /// <summary>With AutomaticallySyncScene the master client's level is kept on the room for the others to load.</summary>
         public static void LoadLevel(string levelName)
         {
+            if (AutomaticallySyncScene && IsMasterClient)
+                CurrentRoom.level = levelName;
             SceneManager.LoadScene(levelName);
-        }
-
-        public static void LoadLevel(int levelNumber)
-        {
-            SceneManager.LoadScene(levelNumber);
         }
 
         public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0, object[] data = null)
@@ -259,6 +265,17 @@ namespace Photon.Pun
             Deliver<IMatchmakingCallbacks>(t => t.OnJoinedRoom());
             foreach (EventData cached in room.cachedEvents)
                 DeliverEvent(cached);
+            FollowLevel(room);
+        }
+
+        /// <summary>A client with AutomaticallySyncScene loads the level its room's master loaded, when it differs.</summary>
+        internal static void FollowLevel(Room room)
+        {
+            callbacks.Enqueue(() =>
+            {
+                if (AutomaticallySyncScene && CurrentRoom == room && room.level != null && room.level != SceneManager.GetActiveScene().name)
+                    SceneManager.LoadScene(room.level);
+            });
         }
 
         /// <summary>This client's copies of the room's networked objects go with it.</summary>
@@ -304,6 +321,49 @@ namespace Photon.Pun
             int dueCallbacks = callbacks.Count;
             while (dueCallbacks-- > 0)
                 callbacks.Dequeue()();
+
+            if (InRoom && Time.realtimeSinceStartup >= nextSend)
+            {
+                nextSend = Time.realtimeSinceStartup + 1f / SerializationRate;
+                SerializeViews();
+            }
+        }
+
+        /// <summary>
+        /// The send tick: with other players in the room, the observed components of each view this
+        /// client controls write a stream for them, and this client's copies of their views read
+        /// the streams they sent.
+        /// </summary>
+        private static void SerializeViews()
+        {
+            Room room = CurrentRoom;
+            List<Player> others = room.Players.Values.Where(p => !p.IsLocal).ToList();
+            if (others.Count == 0)
+                return;
+            foreach (PhotonView view in UnityEngine.Object.FindObjectsOfType<PhotonView>().Where(v => v.IsMine))
+            {
+                PhotonStream stream = new PhotonStream(true, null);
+                if (Serialize(view, stream))
+                {
+                    foreach (Player other in others)
+                        other.streams[view] = stream.ToArray();
+                }
+            }
+            foreach ((PhotonView view, object[] data) in room.sentStreams.ToArray())
+            {
+                if (view != null && !view.IsMine)
+                    Serialize(view, new PhotonStream(false, data));
+            }
+            room.sentStreams.Clear();
+        }
+
+        /// <summary>Every IPunObservable script on the view's object is observed, in order; false when there is none.</summary>
+        private static bool Serialize(PhotonView view, PhotonStream stream)
+        {
+            IPunObservable[] observed = view.GetComponents<MonoBehaviour>().OfType<IPunObservable>().ToArray();
+            foreach (IPunObservable component in observed)
+                component.OnPhotonSerializeView(stream, new PhotonMessageInfo());
+            return observed.Length > 0;
         }
 
         internal static void ResetAll()
@@ -314,7 +374,9 @@ namespace Photon.Pun
             connected = false;
             InLobby = false;
             roomCountSeen = 0;
+            nextSend = 0;
             AutomaticallySyncScene = false;
+            SerializationRate = 10;
             LocalPlayer = new Player("");
             PhotonServer.rooms.Clear();
             PhotonServer.lastViewNumbers.Clear();

@@ -8,6 +8,8 @@ namespace Photon.Realtime
     public class Player
     {
         internal Room room;
+        /// <summary>For another client: the last stream it received for each view.</summary>
+        internal readonly Dictionary<PhotonView, object[]> streams = new Dictionary<PhotonView, object[]>();
 
         internal Player(string nickName)
         {
@@ -30,7 +32,8 @@ namespace Photon.Realtime
             MaxPlayers = room.MaxPlayers;
             IsOpen = room.IsOpen;
             IsVisible = room.IsVisible;
-            RemovedFromList = removed;
+            // The lobby lists only rooms that can be joined.
+            RemovedFromList = removed || !room.IsOpen || !room.IsVisible || room.IsFull;
         }
 
         public string Name { get; }
@@ -47,18 +50,33 @@ namespace Photon.Realtime
         internal int nextActorNumber = 1;
         internal readonly List<ExitGames.Client.Photon.EventData> cachedEvents = new List<ExitGames.Client.Photon.EventData>();
         internal readonly List<NetworkedObject> objects = new List<NetworkedObject>();
+        /// <summary>Streams other clients sent for their views, read by the local copies on the next send tick.</summary>
+        internal readonly List<(PhotonView view, object[] data)> sentStreams = new List<(PhotonView, object[])>();
+        /// <summary>The level the master client loaded with AutomaticallySyncScene on.</summary>
+        internal string level;
+        private bool isOpen;
 
         internal Room(string name, RoomOptions options)
         {
             Name = name;
             MaxPlayers = options.MaxPlayers;
-            IsOpen = options.IsOpen;
+            isOpen = options.IsOpen;
             IsVisible = options.IsVisible;
         }
 
         public string Name { get; }
         public byte MaxPlayers { get; }
-        public bool IsOpen { get; }
+
+        public bool IsOpen
+        {
+            get => isOpen;
+            set
+            {
+                isOpen = value;
+                PhotonServer.RoomListChanged(this, false);
+            }
+        }
+
         public bool IsVisible { get; }
         public Dictionary<int, Player> Players { get; } = new Dictionary<int, Player>();
         public int PlayerCount => Players.Count;

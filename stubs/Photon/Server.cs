@@ -1,6 +1,7 @@
 // Stand-in for the Photon cloud server, run in the same process as the client, and for other
 // clients connected to it: not the real Photon server or library. Tests and the example use
-// PhotonServer.Connect to get a second player that joins, leaves, spawns and raises events.
+// PhotonServer.Connect to get a second player that joins, leaves, spawns, raises events, loads
+// levels as master and sends its views' streams.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -122,7 +123,7 @@ namespace Photon.Pun
         }
 
         /// <summary>A client in the lobby hears about every change to a visible room.</summary>
-        private static void RoomListChanged(Room room, bool removed)
+        internal static void RoomListChanged(Room room, bool removed)
         {
             if (!PhotonNetwork.InLobby || !room.IsVisible)
                 return;
@@ -191,6 +192,7 @@ namespace Photon.Pun
         }
 
         public Player Player { get; }
+        public Room CurrentRoom => Player.room;
 
         /// <summary>False when this client is already in a room or the name is taken.</summary>
         public bool CreateRoom(string roomName, RoomOptions options = null)
@@ -225,6 +227,33 @@ namespace Photon.Pun
                 return null;
             }
             return PhotonServer.Spawn(Player.room, Player, prefabName, position, rotation, data);
+        }
+
+        /// <summary>As the room's master client with AutomaticallySyncScene on: the room's other clients load this level.</summary>
+        public bool LoadLevel(string levelName)
+        {
+            if (!Player.IsMasterClient)
+                return false;
+            Player.room.level = levelName;
+            PhotonNetwork.FollowLevel(Player.room);
+            return true;
+        }
+
+        /// <summary>What this client's copy of a view wrote, sent on the next send tick; for its own views, or room objects as master.</summary>
+        public bool SendStream(PhotonView view, params object[] data)
+        {
+            bool controls = view.Owner == Player || (view.Owner == null && Player.IsMasterClient);
+            if (Player.room == null || Player.room != PhotonNetwork.CurrentRoom || !controls)
+                return false;
+            Player.room.sentStreams.Add((view, data));
+            return true;
+        }
+
+        /// <summary>The last stream this client received for the view, or null.</summary>
+        public object[] ReceivedStream(PhotonView view)
+        {
+            Player.streams.TryGetValue(view, out object[] data);
+            return data;
         }
 
         public bool RaiseEvent(byte eventCode, object eventContent, RaiseEventOptions raiseEventOptions, SendOptions sendOptions)

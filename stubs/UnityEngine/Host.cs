@@ -770,12 +770,14 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta * timeScale;
         public static float time { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame(float delta)
         {
             frameDelta = delta;
             time += delta * timeScale;
+            realtimeSinceStartup += delta;
             frameCount++;
         }
 
@@ -785,6 +787,7 @@ namespace UnityEngine
             fixedDeltaTime = 0.02f;
             frameDelta = 0;
             time = 0;
+            realtimeSinceStartup = 0;
             frameCount = 0;
         }
     }
