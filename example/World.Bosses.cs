@@ -163,6 +163,7 @@ public static partial class World
             ai.groundSlam = slam;
             ai.groundParticle = particles;
             ai.summonerHealth = 200;
+            golem.GetComponent<EnemyHealth>().enemyHealth = 200;
             ai.meleeDamage = 15;
             ai.speed = 3.5f;
             return golem;

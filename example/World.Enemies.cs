@@ -21,7 +21,7 @@ public static partial class World
     static GameObject EnemyBody(string name, float stoppingDistance, Vector3 size, out GameObject orb, out GameObject dissolve)
     {
         GameObject enemy = Node(name, null, "Enemy");
-        enemy.AddComponent<PhotonView>();
+        PhotonView view = enemy.AddComponent<PhotonView>();
         enemy.AddComponent<NavMeshAgent>().stoppingDistance = stoppingDistance;
         enemy.AddComponent<Rigidbody>().isKinematic = true;
         enemy.AddComponent<Animator>();
@@ -29,6 +29,7 @@ public static partial class World
         Box(enemy, size, false, new Vector3(0, size.y / 2, 0));
 
         EnemyHealth health = enemy.AddComponent<EnemyHealth>();
+        health.PV = view;
         health.floatingText = (GameObject)Resources.Load("Prefabs/Effects/FloatingText");
         health.barPrefab = UiNode("HealthBar", enemy.transform);
         health.healthBar = UiNode("Fill", health.barPrefab.transform).AddComponent<Image>();

@@ -120,6 +120,7 @@ public static partial class World
         for (int i = 0; i < 4; i++)
         {
             GameObject slot = UiNode("Member" + (i + 1), panel.transform);
+            slot.SetActive(false);
             party.PlayersPortrait[i] = slot.AddComponent<Image>();
             UiNode("Frame", slot.transform).AddComponent<Image>();
             party.nicknames[i] = Label("NickName", slot.transform, "Player");

@@ -23,13 +23,17 @@ public static partial class World
         return pause;
     }
 
-    /// <summary>PauseMenu on the player's HUD canvas: its "Pause Menu" panel and a "Settings Panel".</summary>
+    /// <summary>PauseMenu on the player's HUD canvas, placed as a scene does: its "Pause Menu" panel and a "Settings Panel" settings menu.</summary>
     public static PauseMenu PauseMenu(GameObject player)
     {
-        Transform canvas = player.transform.Find("Canvas");
-        PauseMenu menu = canvas.gameObject.AddComponent<PauseMenu>();
-        menu.pausePanel = canvas.Find("Pause Menu").gameObject;
-        menu.settingsPanel = UiNode("Settings Panel", canvas);
+        PauseMenu menu = null;
+        Host.Build(() =>
+        {
+            Transform canvas = player.transform.Find("Canvas");
+            menu = canvas.gameObject.AddComponent<PauseMenu>();
+            menu.pausePanel = canvas.Find("Pause Menu").gameObject;
+            menu.settingsPanel = SettingsMenu(UiNode("Settings Panel", canvas)).gameObject;
+        });
         return menu;
     }
 

@@ -377,8 +377,8 @@ public class PlayerAttack : MonoBehaviour
         }
     }
     /// <summary>
-    /// Handles a hit on an opposing PvP player. The impulse runs along the vector from target to
-    /// hitbox, scaled by 3000 and not normalized, and damage uses the stored attackDamage. A target
+    /// Handles a hit on an opposing PvP player. The impulse pushes the target away from the hitbox,
+    /// scaled by 3000 and not normalized, and damage uses the stored attackDamage. A target
     /// with ShieldStats on itself takes the damage and consumes this component. A target without it
     /// is damaged only if no child has ShieldStats, and the component stays, so it can hit again on
     /// a later trigger enter.
@@ -389,7 +389,7 @@ public class PlayerAttack : MonoBehaviour
         Vector3 knockBackDirection = transform.position - other.transform.position;
         if (other.GetComponent<Rigidbody>() != null)
         {
-            other.GetComponent<Rigidbody>().AddForce(knockBackDirection * knockBackForce, ForceMode.Impulse);
+            other.GetComponent<Rigidbody>().AddForce(-knockBackDirection * knockBackForce, ForceMode.Impulse);
         }
 
         Debug.Log("DEALING PVP DAMAGE");

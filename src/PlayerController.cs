@@ -471,7 +471,7 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
         
 
 
-        if (Input.GetButton("ChangeWeapon"))
+        if (Input.GetButtonDown("ChangeWeapon"))
         {
             changeWeapon();
         }

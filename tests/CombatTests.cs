@@ -149,7 +149,7 @@ public class CombatTests : Scene
         hitbox.attackDamage = 10;
         Step();
         Assert.Equal(before - lost, Hp(target), 3);
-        Assert.Equal(push, Mathf.Abs(target.GetComponent<Rigidbody>()?.velocity.z ?? 0), 3);
+        Assert.Equal(push, target.GetComponent<Rigidbody>()?.velocity.z ?? 0, 3);
         Assert.Equal(kept, hitbox != null);
     }
 

@@ -72,7 +72,7 @@ public class EnemyTests : Scene
     public void SpiderAlarmsChasesBitesOnceThenDiesDissolvesAndCountsTheKill()
     {
         Town();
-        PlayerStats player = Player(new Vector3(0, 0, 18)).GetComponent<PlayerStats>();
+        PlayerStats player = Player(new Vector3(3, 0, 18)).GetComponent<PlayerStats>();
         Host.Frame();
         GameObject spider = GameObject.Find("SpiderSpawner").GetComponent<MonsterSpawner>().HeyMonster;
         Play(spider, "AnimationStates", 1, "Alarmed");
@@ -237,6 +237,23 @@ public class EnemyTests : Scene
         Dies(troll, "AnimationStates", 4, 25, "StartDissolving");
     }
 
+    // D2, D3: offline each has 10 health, and a player's hit of 10 kills it
+    [Theory]
+    [InlineData("GOBLIN", "AnimationState", 6)]
+    [InlineData("TrollGiant", "AnimationStates", 4)]
+    public void OfflineGoblinAndTrollDieOfAPlayersHit(string prefab, string parameter, int dying)
+    {
+        Town(false);
+        GameObject enemy = Spawn(prefab);
+        Player(new Vector3(50, 0, 30));
+        GameObject hitbox = World.Node("Hitbox", null, "PlayerAttack");
+        hitbox.transform.position = new Vector3(50, 0.5f, -0.5f);
+        World.Box(hitbox, Vector3.one, true);
+        hitbox.AddComponent<PlayerAttack>().attackDamage = 10;
+        Play(enemy, parameter, dying);
+        Assert.True(enemy.GetComponent<EnemyHealth>().enemyHealth <= 0);
+    }
+
     // D3: with stopping distance 3 the troll walks at 2.5 unless mid-bite, attacks at 1.5, keeps its
     // state at 5 mid-bite, and goes for an arena fighter before a nearer player
     [Theory]
@@ -333,6 +350,8 @@ public class EnemyTests : Scene
         GameObject first = EnemySpawner.son;
         Assert.Equal(spawner.transform, first.transform.parent);
         Assert.NotNull(first.GetComponent<SpiderReloaded>());
+        Host.Frames(2);
+        Assert.Equal((30f, 30f), (first.GetComponent<EnemyHealth>().enemyHealth, spawner.spawnee.GetComponent<EnemyHealth>().enemyHealth));
         Object.Destroy(spawner.spawnee);
         Host.Run(1.9f);
         Assert.Equal(first, EnemySpawner.son);

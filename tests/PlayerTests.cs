@@ -69,6 +69,20 @@ public class PlayerTests : Scene
         Assert.Equal(0, Overlay(player, "(Dash)").fillAmount);
     }
 
+    [Fact]
+    public void ADashCarriesThePlayerFurtherThanAWalkOfTheSameTime()
+    {
+        Transform player = Town().transform;
+        Host.SetAxis("Vertical", 1);
+        float start = player.position.z;
+        Host.Run(0.5f);
+        float walked = player.position.z - start;
+        start = player.position.z;
+        Press("Dash");
+        Host.Run(0.5f - 2 / 60f);
+        Assert.True(player.position.z - start > walked + 3, walked + " walking, " + (player.position.z - start) + " dashing");
+    }
+
     // B3
     [Theory]
     [InlineData(0)]
@@ -111,7 +125,11 @@ public class PlayerTests : Scene
         GameObject[] bars = { controller.warriorBar, controller.mageBar, controller.rogueBar };
         for (int press = 1; press <= 3; press++)
         {
-            Press("ChangeWeapon");
+            // A normal press holds the key for several frames.
+            Host.SetButton("ChangeWeapon", true);
+            Host.Frames(6);
+            Host.SetButton("ChangeWeapon", false);
+            Host.Frame();
             int weapon = press % 3;
             Assert.Equal(weapon, controller.activeWeapon);
             Assert.Same(combat.weapons[weapon], combat.currentWeapon);
@@ -293,7 +311,6 @@ public class PlayerTests : Scene
     {
         GameObject player = Town();
         PlayerController controller = player.GetComponent<PlayerController>();
-        controller.inTown = true;
         GameObject shield = World.Node("Shield", player.transform, "Shield");
         shield.AddComponent<Shield>();
         Host.Frame();

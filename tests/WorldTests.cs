@@ -313,13 +313,15 @@ public class WorldTests : Scene
         Assert.Equal("Hero", GameObject.Find("PlayerNickName").GetComponent<Text>().text);
     }
 
-    [Fact]
-    public void OfflineHudHidesListedPortraitsAndBindsSlotZero()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void HudShowsOnlyTheListedPlayerAloneInARoomNoneOfflineAndBindsSlotZero(bool inRoom)
     {
-        GameObject player = Offline(() => { NetManager(); return Player(); });
+        GameObject player = inRoom ? Hero() : Offline(() => { NetManager(); return Player(); });
         Host.Frame();
         PartySystem hud = player.GetComponent<PartySystem>();
-        Assert.Equal(new[] { false, true, true, true }, hud.PlayersPortrait.Select(p => p.gameObject.activeSelf));
+        Assert.Equal(new[] { inRoom, false, false, false }, hud.PlayersPortrait.Select(p => p.gameObject.activeSelf));
         Assert.Same(hud.PortraitHPBar[0], player.GetComponent<HealthBarScript>().healthSlider);
     }
 
@@ -366,6 +368,25 @@ public class WorldTests : Scene
         Assert.Equal((1600, 900), (Screen.width, Screen.height));
         Assert.Equal((-40f, -20f), (settings.MusicSlider.value, settings.SFXSlider.value));
         Assert.Equal((0.5f, 1f), (settings.audioSourceMusic.volume, settings.audioSourceSFX.volume));
+    }
+
+    [Fact]
+    public void ResolutionAppliedInTheMenuIsShownAndKeptByThePauseMenusSettingsInTheTown()
+    {
+        Host.LoadScene(World.MainMenu);
+        SettingsScript settings = OpenSettings();
+        settings.resolutionDropdown.value = 1;
+        settings.applyButton.onClick.Invoke();
+        PauseMenu pause = World.PauseMenu(Hero());
+        Host.Frame();
+        pause.settingsPanel.SetActive(true);
+        Host.Frame();
+        settings = pause.settingsPanel.GetComponent<SettingsScript>();
+        Assert.Equal("1600 x 900 @ 60Hz", settings.resolutionDropdown.captionText.text);
+        Assert.Equal((1600, 900), (Screen.width, Screen.height));
+        settings.resolutionDropdown.value = 0;
+        settings.applyButton.onClick.Invoke();
+        Assert.Equal("1280 x 720 @ 60Hz", GameObject.Find("Save Settings").GetComponent<SavedSettings>().resolutionSaved);
     }
 
     [Theory]

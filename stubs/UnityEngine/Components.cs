@@ -160,7 +160,8 @@ namespace UnityEngine.AI
             {
                 return;
             }
-            float travel = stoppingDistance > 0 ? Math.Min(step, distance - stoppingDistance) : Math.Min(step, distance);
+            // Ends a hair inside the stopping distance, never on its float-rounded edge.
+            float travel = stoppingDistance > 0 ? Math.Min(step, distance - stoppingDistance * 0.999f) : Math.Min(step, distance);
             transform.position = travel >= distance ? target.Value : transform.position + gap / distance * travel;
             currentVelocity = gap / distance * speed;
             Vector3 flat = new Vector3(gap.x, 0, gap.z);
