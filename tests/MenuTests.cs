@@ -120,16 +120,22 @@ public class MenuTests : Scene
     }
 
     // A5
-    [Fact]
-    public void LobbyListsRoomsDropsGoneOnesAndJoinsOnClick()
+    /// <summary>Bob's and Ann's rooms, and Hero's lobby menu open on the list of them.</summary>
+    static Transform Lobby(out RemoteClient ann, byte bobsPlaces = 0)
     {
-        RemoteClient bob = PhotonServer.Connect("Bob"), ann = PhotonServer.Connect("Ann");
-        bob.CreateRoom("Bob's room");
+        PhotonServer.Connect("Bob").CreateRoom("Bob's room", new RoomOptions { MaxPlayers = bobsPlaces });
+        ann = PhotonServer.Connect("Ann");
         ann.CreateRoom("Ann's room");
         MainMenu("Hero");
         Fade.OpenLobbyMenu();
         Host.Frames(2);
-        Transform list = Find("RoomList").transform;
+        return Find("RoomList").transform;
+    }
+
+    [Fact]
+    public void LobbyListsRoomsDropsGoneOnesAndJoinsOnClick()
+    {
+        Transform list = Lobby(out RemoteClient ann);
         Assert.True(Find("LobbyMenu").activeSelf);
         Assert.Equal(new[] { "Bob's room", "Ann's room" }, list.Cast<Transform>().Select(t => t.GetComponent<RoomListingScript>().RoomName));
 
@@ -147,13 +153,7 @@ public class MenuTests : Scene
     [Fact]
     public void LobbyDropsFullAndClosedRoomsAndListsOneThatReopens()
     {
-        RemoteClient bob = PhotonServer.Connect("Bob"), ann = PhotonServer.Connect("Ann");
-        bob.CreateRoom("Bob's room", new RoomOptions { MaxPlayers = 2 });
-        ann.CreateRoom("Ann's room");
-        MainMenu("Hero");
-        Fade.OpenLobbyMenu();
-        Host.Frames(2);
-        Transform list = Find("RoomList").transform;
+        Transform list = Lobby(out RemoteClient ann, 2);
         Assert.Equal(2, list.childCount);
 
         PhotonServer.Connect("Cid").JoinRoom("Bob's room");
@@ -170,19 +170,13 @@ public class MenuTests : Scene
     [Fact]
     public void LobbyReopenedAfterARoomClosedListsOnlyOpenRoomsAndJoinsOnClick()
     {
-        RemoteClient bob = PhotonServer.Connect("Bob"), ann = PhotonServer.Connect("Ann");
-        bob.CreateRoom("Bob's room");
-        ann.CreateRoom("Ann's room");
-        MainMenu("Hero");
-        Fade.OpenLobbyMenu();
-        Host.Frames(2);
+        Transform list = Lobby(out RemoteClient ann);
         Fade.CloseLobbyMenu();
         ann.CurrentRoom.IsOpen = false;
         Host.Frames(2);
 
         Fade.OpenLobbyMenu();
         Host.Frames(2);
-        Transform list = Find("RoomList").transform;
         Assert.Equal(new[] { "Bob's room" }, list.Cast<Transform>().Select(t => t.GetComponent<RoomListingScript>().RoomName));
         list.GetChild(0).GetComponent<Button>().onClick.Invoke();
         Host.Frames(2);
