@@ -237,7 +237,7 @@ public class EnemyTests : Scene
         Dies(troll, "AnimationStates", 4, 25, "StartDissolving");
     }
 
-    // D2, D3: offline each has 10 health, and a player's hit of 10 kills it
+    // D2, D3: offline each has 10 health, and one player's hit (20 to 24) kills it
     [Theory]
     [InlineData("GOBLIN", "AnimationState", 6)]
     [InlineData("TrollGiant", "AnimationStates", 4)]
@@ -249,7 +249,7 @@ public class EnemyTests : Scene
         GameObject hitbox = World.Node("Hitbox", null, "PlayerAttack");
         hitbox.transform.position = new Vector3(50, 0.5f, -0.5f);
         World.Box(hitbox, Vector3.one, true);
-        hitbox.AddComponent<PlayerAttack>().attackDamage = 10;
+        hitbox.AddComponent<PlayerAttack>();
         Play(enemy, parameter, dying);
         Assert.True(enemy.GetComponent<EnemyHealth>().enemyHealth <= 0);
     }
