@@ -16,24 +16,10 @@ public static partial class World
         TrollPrefab(hit);
     }
 
-    /// <summary>The parts every enemy prefab has: view, agent, kinematic body, animator, sound, its own box,
-    /// health with bar and floating numbers, the hidden healing orb and the dissolve child.</summary>
+    /// <summary>An enemy's root (World.Bosses) with the hidden healing orb and the dissolve child.</summary>
     static GameObject EnemyBody(string name, float stoppingDistance, Vector3 size, out GameObject orb, out GameObject dissolve)
     {
-        GameObject enemy = Node(name, null, "Enemy");
-        PhotonView view = enemy.AddComponent<PhotonView>();
-        enemy.AddComponent<NavMeshAgent>().stoppingDistance = stoppingDistance;
-        enemy.AddComponent<Rigidbody>().isKinematic = true;
-        enemy.AddComponent<Animator>();
-        enemy.AddComponent<AudioSource>();
-        Box(enemy, size, false, new Vector3(0, size.y / 2, 0));
-
-        EnemyHealth health = enemy.AddComponent<EnemyHealth>();
-        health.PV = view;
-        health.floatingText = (GameObject)Resources.Load("Prefabs/Effects/FloatingText");
-        health.barPrefab = UiNode("HealthBar", enemy.transform);
-        health.healthBar = UiNode("Fill", health.barPrefab.transform).AddComponent<Image>();
-
+        GameObject enemy = EnemyBody(name, size, false, stoppingDistance);
         orb = Node("HealingOrb", enemy.transform);
         Box(orb, Vector3.one, true);
         orb.AddComponent<HealingOrb>();
