@@ -4,7 +4,7 @@
  * PlayerNetManager.PNM.PlayersConnected. Index i in that list maps to child i of the panel, so the
  * panel's child order decides which portrait shows which player. When a player enters or leaves
  * the room, every portrait is hidden, and the next Update turns back on the ones still matched to
- * a listed player.
+ * a listed player; each Update also hides the slots past the end of the list.
  */
 using Photon.Pun;
 using Photon.Realtime;
@@ -86,6 +86,14 @@ public class PartySystem : MonoBehaviourPunCallbacks
                     }                    
                 }
             }
+            // A slot past the end of the list has no player to show.
+            for (int i = PlayerNetManager.PNM.PlayersConnected.Count; i < PlayersPortrait.Length; i++)
+            {
+                if (PlayersPortrait[i] != null)
+                {
+                    PlayersPortrait[i].gameObject.SetActive(false);
+                }
+            }
         }
     }
 
@@ -103,8 +111,9 @@ public class PartySystem : MonoBehaviourPunCallbacks
     public override void OnPlayerLeftRoom(Player otherPlayer)
     {
         base.OnPlayerLeftRoom(otherPlayer);
-        // Hiding everything lets the next PartySystemUpdate redraw from the current list, so a
-        // departed player's slot does not stay visible.
+        // Hiding everything lets the next PartySystemUpdate redraw from the current list. The
+        // leaver's avatar may stay listed until it is destroyed at the end of this frame, so its
+        // slot goes once the list is shorter, as PartySystemUpdate hides the slots past its end.
         CleanPartyList();
         Debug.Log(otherPlayer.NickName + "has left the gama!!!! ByeBye");
     }

@@ -302,13 +302,16 @@ public class WorldTests : Scene
         GameObject hero = Hero();
         GameObject bob = Join("Bob", new Vector3(0, 0, -5), out RemoteClient bobClient);
         PartySystemNew panel = Build(World.PartyPanel);
-        RemoteClient cid = PhotonServer.Connect("Cid");
-        cid.JoinRoom("Room0");
-        Host.Frame();
-        Assert.Same(hero.GetComponent<PartySystem>().PortraitHPBar[1], bob.GetComponent<HealthBarScript>().healthSlider);
-        cid.LeaveRoom();
+        Join("Cid", new Vector3(0, 0, 5), out RemoteClient cid);
+        PartySystem hud = hero.GetComponent<PartySystem>();
+        Assert.Same(hud.PortraitHPBar[1], bob.GetComponent<HealthBarScript>().healthSlider);
         bobClient.LeaveRoom();
         Host.Frames(2);
+        Assert.Equal(new[] { true, true, false, false }, hud.PlayersPortrait.Select(p => p.gameObject.activeSelf));
+        Assert.Equal(new[] { "Hero", "Cid" }, hud.nicknames.Take(2).Select(t => t.text));
+        cid.LeaveRoom();
+        Host.Frames(2);
+        Assert.Equal(new[] { true, false, false, false }, hud.PlayersPortrait.Select(p => p.gameObject.activeSelf));
         Assert.Equal(new[] { true, false }, panel.transform.Cast<Transform>().Take(2).Select(s => s.gameObject.activeSelf));
         Assert.Equal("Hero", GameObject.Find("PlayerNickName").GetComponent<Text>().text);
     }
