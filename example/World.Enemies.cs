@@ -104,7 +104,7 @@ public static partial class World
         return spawner;
     }
 
-    /// <summary>An EnemySpawner guarding the spider placed under it (its spawnee), loaded like a scene.</summary>
+    /// <summary>An EnemySpawner whose spawnee is the SPIDER prefab, loaded like a scene.</summary>
     public static EnemySpawner EnemySpawnerNode(Vector3 position, float spawnTime, float spawnDelay)
     {
         EnemySpawner spawner = null;
@@ -112,9 +112,8 @@ public static partial class World
         {
             GameObject node = Node("EnemySpawner");
             node.transform.position = position;
-            GameObject guard = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Enemy_Prefabs/SPIDER"), position, Quaternion.identity, node.transform);
             spawner = node.AddComponent<EnemySpawner>();
-            spawner.spawnee = guard;
+            spawner.spawnee = (GameObject)Resources.Load("Prefabs/Enemy_Prefabs/SPIDER");
             spawner.spawnTime = spawnTime;
             spawner.spawnDelay = spawnDelay;
         });

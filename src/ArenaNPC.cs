@@ -48,8 +48,12 @@ public class ArenaNPC : MonoBehaviour
     }
     private void OnTriggerStay(Collider other)
     {
-        // This runs for any collider, not only players, and starting the arena needs a player
-        // count of at least 2.
+        // Only this client's own player arms the key and sees the prompts; starting the arena needs
+        // a player count of at least 2.
+        if (other.GetComponent<PlayerController>() == null || !other.GetComponent<PhotonView>().IsMine)
+        {
+            return;
+        }
         canvas.SetActive(true);
         if (playerDetection.GetComponent<PlayerDetection>().Players.Count > 1)
         {

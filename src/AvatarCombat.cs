@@ -1,7 +1,7 @@
 /*
  * Hitscan shooting for a networked avatar. The owning client sends RPC_shooting to all clients
- * every frame. Each client running it checks its own left mouse button and, on a click, raycasts
- * up to 1000 units forward from rayOrigin. If the hit object is tagged Avatar, this avatar's
+ * every frame with whether its left mouse button was just clicked. On a click, each client running
+ * it raycasts up to 1000 units forward from rayOrigin. If the hit object is tagged Avatar, this avatar's
  * playerDamage is subtracted from that object's AvatarSetup.playerHealth.
  */
 using Photon.Pun;
@@ -34,7 +34,7 @@ public class AvatarCombat : MonoBehaviour
             return;
         }
 
-        PV.RPC("RPC_shooting", RpcTarget.All);
+        PV.RPC("RPC_shooting", RpcTarget.All, Input.GetMouseButtonDown(0));
 
 
 
@@ -42,10 +42,10 @@ public class AvatarCombat : MonoBehaviour
         }
 
         [PunRPC]
-        void RPC_shooting(){
+        void RPC_shooting(bool clicked){
 
 
-        if (Input.GetMouseButtonDown(0)){
+        if (clicked){
             RaycastHit hit;
 
             if(Physics.Raycast(rayOrigin.position, rayOrigin.TransformDirection(Vector3.forward), out hit, 1000f)){

@@ -1,6 +1,6 @@
 /*
- * Sets up an avatar's party display and stats. Each avatar gets a random nickname, which a
- * buffered RPC applies on every client. Its portrait moves down 150 UI units per actor number
+ * Sets up an avatar's party display and stats. Each avatar gets a random nickname from its
+ * owner, which a buffered RPC carries to every client. Its portrait moves down 150 UI units per actor number
  * after the first, so up to four party members stack vertically. AvatarCombat reads playerDamage
  * and lowers playerHealth.
  */
@@ -41,9 +41,9 @@ public class AvatarSetup : MonoBehaviourPunCallbacks, IInRoomCallbacks
         PlayerNickname = "Player" + Random.Range(0,100).ToString();
 
         if (PV.IsMine){
-            // AllBuffered also runs the RPC for later joiners. The RPC carries no arguments, so
-            // each client applies its own locally generated PlayerNickname.
-            PV.RPC("RPC_UpdateNickname", RpcTarget.AllBuffered);
+            // AllBuffered also runs the RPC for later joiners. It carries the owner's
+            // PlayerNickname, so every client shows the same name.
+            PV.RPC("RPC_UpdateNickname", RpcTarget.AllBuffered, PlayerNickname);
         }
 
         // Starting world position of the portrait, saved before PartySystem moves it.
@@ -111,18 +111,21 @@ public class AvatarSetup : MonoBehaviourPunCallbacks, IInRoomCallbacks
     }
 
      [PunRPC]
-    void RPC_UpdateNickname(){
+    void RPC_UpdateNickname(string nickname){
 
+        PlayerNickname = nickname;
 
-
-        // PhotonNetwork.NickName is the local player's name, so each client running this sets its
-        // own.
-        PhotonNetwork.NickName = PlayerNickname;
+        // PhotonNetwork.NickName is the local player's name, so only the owner's client takes
+        // its avatar's name.
+        bool mine = GetComponent<PhotonView>().IsMine;
+        if (mine){
+            PhotonNetwork.NickName = PlayerNickname;
+        }
 
         NickNameHolderTag.text = PlayerNickname;
 
         // Non-empty NickNameTag text replaces the random name.
-        if (NickNameTag.text != ""){
+        if (NickNameTag.text != "" && mine){
 
             PhotonNetwork.NickName = NickNameTag.text;
 

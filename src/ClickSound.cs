@@ -9,6 +9,7 @@ using UnityEngine.UI;
 /// This works off RequireComponent so if component missing it will add one when this script attaches
 /// </summary>
 [RequireComponent(typeof(Button))]
+[RequireComponent(typeof(AudioSource))]
 public class ClickSound : MonoBehaviour
 {
     public AudioClip clickClip;

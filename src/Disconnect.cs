@@ -1,7 +1,7 @@
 /*
  * Leaves the room and returns to the menu. It destroys the UIManager and QuestManager objects and
  * the objects behind RoomController.room and PlayerNetManager.PNM. A coroutine then leaves the
- * room and loads the menu scene.
+ * room, waits until it is out of it and loads the menu scene.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -43,14 +43,14 @@ public class Disconnect : MonoBehaviour
         // inactive players.
         PhotonNetwork.LeaveRoom(true);
 
-        // While still connected, the menu scene index from MultiplayerSetting is loaded after each
-        // waited frame.
-        while (PhotonNetwork.IsConnected){
+        // Leaving keeps the client connected, so it waits frame by frame until it is out of the
+        // room, then loads the menu scene index from MultiplayerSetting.
+        while (PhotonNetwork.InRoom){
 
             yield return null;
-
-            SceneManager.LoadScene(MultiplayerSetting.multiplayerSettings.menuScene);
         }
+
+        SceneManager.LoadScene(MultiplayerSetting.multiplayerSettings.menuScene);
 
        
 

@@ -1,7 +1,7 @@
 /*
  * Keeps one surviving manager that holds named particle systems and starts or stops them by name.
  * Each frame it moves every playing system onto the PlayerController's position, so the effects
- * stay on the player.
+ * stay on the player; while it has no player, it looks for one.
  */
 using UnityEngine;
 
@@ -47,8 +47,11 @@ public class EffectsManager : MonoBehaviour
 
         DontDestroyOnLoad(gameObject);
 
-        //Set the position reference
-        playerPositionReference = FindObjectOfType<PlayerController>().transform;
+        //Set the position reference, once a player is in the scene
+        if (FindObjectOfType<PlayerController>() != null)
+        {
+            playerPositionReference = FindObjectOfType<PlayerController>().transform;
+        }
     }
 
     void Update()
@@ -63,6 +66,11 @@ public class EffectsManager : MonoBehaviour
                     particleList[i].particle.GetComponent<Transform>().position = playerPositionReference.position;
                 }
             }
+        }
+        // A player that spawns later, or the one in a newly loaded scene, becomes the reference.
+        else if (FindObjectOfType<PlayerController>() != null)
+        {
+            playerPositionReference = FindObjectOfType<PlayerController>().transform;
         }
     }
 

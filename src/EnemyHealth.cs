@@ -138,10 +138,10 @@ public class EnemyHealth : MonoBehaviourPunCallbacks, IDamageable, IPunObservabl
 
     public void Heal(float HealAmt)
     {
-        // Caps at 100: a value of 95 healed by 10 ends at 100.
-        if (enemyHealth + HealAmt >= 100f)
+        // Caps at the starting health: a Mutant at 270 healed by 10 ends at 275.
+        if (enemyHealth + HealAmt >= healthBarHP)
         {
-            enemyHealth = 100f;
+            enemyHealth = healthBarHP;
         }
 
         else

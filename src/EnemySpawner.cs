@@ -1,7 +1,7 @@
 /*
  * Keeps one networked spider at this spawn point. The master client creates it on Awake as a
- * room-owned scene object parented here, and whenever the tracked object is gone it counts
- * spawnTime down, recreates the spider and restarts the wait from spawnDelay.
+ * room-owned scene object parented here and tracks it, and whenever the tracked spider is gone it
+ * counts spawnTime down, recreates the spider and restarts the wait from spawnDelay.
  */
 using Photon.Pun;
 using UnityEngine;
@@ -31,6 +31,7 @@ public class EnemySpawner : MonoBehaviour
         {
             son = PhotonNetwork.InstantiateSceneObject(System.IO.Path.Combine("Prefabs", "Enemy_prefabs", "SPIDER"), transform.position, transform.rotation);
             son.transform.parent = gameObject.transform;
+            spawner = son;
         }
     }
 
@@ -58,7 +59,7 @@ public class EnemySpawner : MonoBehaviour
             son = PhotonNetwork.InstantiateSceneObject(System.IO.Path.Combine("Prefabs", "Enemy_prefabs", "SPIDER"), transform.position, transform.rotation);
             son.transform.parent = gameObject.transform;
             spawnTime = spawnDelay;
-            spawner = spawnee;
+            spawner = son;
             }
         }
 

@@ -340,9 +340,9 @@ public class GoblinAI : MonoBehaviour
             goblinNavMesh.destination = SpawnPoint;
         }
         goblinAnimation.SetInteger("AnimationState", (int)AnimationStates.Walking);
-        // Vector3 equality allows only a tiny tolerance, so the goblin must end essentially on
-        // SpawnPoint; until then it keeps walking and maxRadius stays widened.
-        if (transform.position == goblinNavMesh.destination)
+        // Within 0.2 units of SpawnPoint it sits down; until then it keeps walking and maxRadius
+        // stays widened.
+        if (Vector3.Distance(transform.position, goblinNavMesh.destination) < 0.2f)
         {
             goblinAnimation.SetInteger("AnimationState", (int)AnimationStates.SittingDown);
             wasAlarmed = false;
@@ -578,7 +578,7 @@ public class GoblinAI : MonoBehaviour
             {
                 transform.rotation = Quaternion.LookRotation(goblinNavMesh.velocity.normalized);
             }
-            else
+            else if (FindClosestEnemy() != null)
             {
                 transform.LookAt(FindClosestEnemy().transform.position);
             }

@@ -23,9 +23,10 @@ public class LocalCameraController : MonoBehaviour
 
     private void LateUpdate()
     {
-        // Follows only while an object named Player exists at that moment.
+        // Follows only while an object named Player exists at that moment, and follows that one.
         if (GameObject.Find("Player"))
         {
+            target = GameObject.Find("Player");
             transform.position = Vector3.SmoothDamp(transform.position, target.transform.position + offset, ref velocity, smoothTime);
         }
     }

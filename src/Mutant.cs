@@ -351,7 +351,10 @@ public class Mutant : MonoBehaviour {
                     // Walking, for example a player 5 units away, keeps the boss walking toward
                     // the nearest player.
                     mutantAnimation.SetInteger("AnimationState", 1);
-                    mutantNavMesh.destination = FindClosestEnemy().transform.position;
+                    if (FindClosestEnemy() != null)
+                    {
+                        mutantNavMesh.destination = FindClosestEnemy().transform.position;
+                    }
                     break;
             }
 
@@ -414,7 +417,7 @@ public class Mutant : MonoBehaviour {
 
         gos = GameObject.FindGameObjectsWithTag("Player");
         
-        if (gos == null)
+        if (gos.Length == 0)
         {
             if (GameObject.FindGameObjectWithTag("PvP1") != null)
             {

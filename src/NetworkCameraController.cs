@@ -2,7 +2,7 @@
  * Drives the single tagged main camera from a player prefab, but only for the instance this client
  * owns, or always when offline. Each late frame it follows the player with SmoothDamp, and snaps
  * instead when the last measured distance exceeds OutofRange. Update refreshes that distance and
- * maps current HP through Curve into an audio mixer parameter. When enabled, DoPanicEffect picks a
+ * maps the own player's current HP through Curve into an audio mixer parameter. When enabled, DoPanicEffect picks a
  * vignette tier on the camera's PostP by HP and starts or stops the camera's AudioSource.
  */
 using UnityEngine;
@@ -178,14 +178,14 @@ public class NetworkCameraController : MonoBehaviour
                 }
                 else
                 {
-                    if (GameObject.FindGameObjectWithTag("MainCamera") == null)
+                    if (GameObject.FindGameObjectWithTag("MainCamera") != null)
                     {
                         mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
                     }
                 }
             }
         }
-        else
+        else if (mainCamera != null)
         {
             FollowLocalPlayer();
             if (enablePanicEffect == true)
@@ -197,7 +197,7 @@ public class NetworkCameraController : MonoBehaviour
 
     private void Update()
     {
-        if (GameObject.FindGameObjectWithTag("MainCamera") != null || mainCamera == null)
+        if (GameObject.FindGameObjectWithTag("MainCamera") != null)
         {
             mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
             rotateCamera = new Vector3(60f, 0f, 0f);
@@ -210,9 +210,16 @@ public class NetworkCameraController : MonoBehaviour
 
         float X = Curve.Evaluate(Mathf.Clamp01(Y));
 
-        Mixer.SetFloat(ParameterName, X);
+        // Only this client's own player, or any offline, drives the shared mixer.
+        if (!PhotonNetwork.IsConnected || PV.IsMine)
+        {
+            Mixer.SetFloat(ParameterName, X);
+        }
 
-        UpdateDistance();
+        if (mainCamera != null)
+        {
+            UpdateDistance();
+        }
     }
 
     private void UpdateDistance()
@@ -263,7 +270,7 @@ public class NetworkCameraController : MonoBehaviour
             // Above the threshold the vignette fades toward 0 by one step per frame rather than
             // switching off at once.
             PosP.ResetHpEffect();
-            if (mainCamera.GetComponent<AudioSource>().isPlaying == true && playerHP.currentHP <= 0 || (playerHP.currentHP == 100 || playerHP.currentHP > 50))
+            if (mainCamera.GetComponent<AudioSource>().isPlaying == true && (playerHP.currentHP <= 0 || playerHP.currentHP > PanicEffect))
             {
                 mainCamera.GetComponent<AudioSource>().Stop();
             }

@@ -21,16 +21,19 @@ public class PlayerDetection : MonoBehaviour
             {
                 Players.Add(other.gameObject);
 
-
+                other.tag = "ArenaCheckedIn";
             }
-            other.tag = "ArenaCheckedIn";
 
         }
     }
 
     private void OnTriggerExit(Collider other)
     {
-        other.tag = "Player";
+        // Only a player this area checked in is tagged back as a plain player.
+        if (other.tag == "ArenaCheckedIn")
+        {
+            other.tag = "Player";
+        }
         Players.Remove(other.gameObject);
     }
 

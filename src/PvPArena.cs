@@ -20,7 +20,8 @@ public class PvPArena : MonoBehaviour
     {
         if(other.tag == "ArenaCheckedIn" || other.tag == "Player")
         {
-            if (other.GetComponent<ShieldStats>() == null && other.GetComponent<PlayerStats>() != null)
+            // Four teams, PvP1 to PvP4: a fifth player is left out.
+            if (other.GetComponent<ShieldStats>() == null && other.GetComponent<PlayerStats>() != null && Players.Count < 4)
             {
                 Players.Add(other.gameObject);
                 other.tag = "PvP" + Players.Count;
@@ -32,7 +33,7 @@ public class PvPArena : MonoBehaviour
         
         if (other.tag == "ArenaCheckedIn" || other.tag == "Player")
         {
-            if (other.GetComponent<ShieldStats>() == null && other.GetComponent<PlayerStats>() != null)
+            if (other.GetComponent<ShieldStats>() == null && other.GetComponent<PlayerStats>() != null && Players.Count < 4)
             {
                 Players.Add(other.gameObject);
                 other.tag = "PvP" + Players.Count;
@@ -42,11 +43,15 @@ public class PvPArena : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        for(int i = 0; i < Players.Count; i++)
+        // Only a fighter leaving resets the teams; the rest are numbered again as they stay.
+        if (Players.Contains(other.gameObject))
         {
-            Players[i].tag = "Player";
-        }
+            for(int i = 0; i < Players.Count; i++)
+            {
+                Players[i].tag = "Player";
+            }
        
-        Players.Clear();
+            Players.Clear();
+        }
     }
 }

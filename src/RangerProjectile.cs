@@ -104,8 +104,7 @@ public class RangerProjectile : MonoBehaviour
             }
             else if (other.transform.root != transform)
             {
-                // Walls and Enemy objects end an enemy projectile here without damage; the Enemy
-                // check in PvP_Projectile still runs for the same collider.
+                // Walls and Enemy objects end an enemy projectile here without damage.
                 if (other.transform.tag == "Wall" || other.transform.tag == "Enemy")
                 {
                     DestroyProjectile();
@@ -295,10 +294,11 @@ public class RangerProjectile : MonoBehaviour
         }
 
         // Enemy hit by the projectile takes damage
-        if (collision.gameObject.tag == "Enemy")
+        if (collision.gameObject.tag == "Enemy" && this.gameObject.tag != "PlayerAttack" && this.gameObject.tag != "EnemyAttack" && this.gameObject.tag != "Shield")
         {
-            // Whatever the projectile's own tag, an Enemy it enters takes damage and the
-            // projectile is removed 0.17 s later.
+            // A player's projectile has hurt the Enemy in OnTriggerEnter and a shield's just
+            // above, and an enemy's leaves it unhurt; with any other tag, an Enemy it enters takes
+            // damage and the projectile is removed 0.17 s later.
             if (collision.gameObject.GetComponent<IDamageable>() != null)
             {
                 collision.gameObject.GetComponent<IDamageable>().Damage(attackDamage); //enemy takes damage

@@ -170,14 +170,14 @@ public class SettingsScript : MonoBehaviour
                     for (int i = 0; i < options.Count; i++)
                     {
                         // Compares against the Resolution.ToString text that ChangeResolution
-                        // stores. On a match it applies that width and height and keeps the
-                        // current fullscreen mode.
+                        // stores. On a match it applies that width and height, keeps the current
+                        // fullscreen mode and shows that entry.
                         if (resolutions[i].ToString() == GameObject.Find("Save Settings").GetComponent<SavedSettings>().resolutionSaved)
                         {
                             Debug.Log("YO BITCH");
                             
                             Screen.SetResolution(resolutions[i].width, resolutions[i].height, Screen.fullScreen);
-                            resolutionDropdown.value = saveLastResolutionIndex;
+                            resolutionDropdown.value = i;
                         }
                     }
 
@@ -227,14 +227,14 @@ public class SettingsScript : MonoBehaviour
             if (resolutionDropdown != null)
             {
                 // Acts only when the selected width or height differs from the current screen. It
-                // then stores the resolution string, width and height on SavedSettings and clears
-                // resolutionApplied.
+                // then stores the selected resolution's string, width and height on SavedSettings
+                // (the screen changes only at the end of the frame) and clears resolutionApplied.
                 if (resolutions[resolutionDropdown.value].width != Screen.currentResolution.width || resolutions[resolutionDropdown.value].height != Screen.currentResolution.height)
                 {
                     Screen.SetResolution(resolutions[resolutionDropdown.value].width, resolutions[resolutionDropdown.value].height, Screen.fullScreen);
                     resolutionDropdown.RefreshShownValue();
 
-                    savedResolution = Screen.currentResolution.ToString();
+                    savedResolution = resolutions[resolutionDropdown.value].ToString();
 
                     GameObject.Find("Save Settings").GetComponent<SavedSettings>().resolutionApplied = false;
                     GameObject.Find("Save Settings").GetComponent<SavedSettings>().resolutionSaved = savedResolution;

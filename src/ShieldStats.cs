@@ -86,7 +86,10 @@ public class ShieldStats : MonoBehaviourPunCallbacks, IDamageable, IPunObservabl
 
     private void Start()
     {
-        audioSource = GetComponent<AudioSource>();
+        if (GetComponent<AudioSource>() != null)
+        {
+            audioSource = GetComponent<AudioSource>();
+        }
 
     }
 
@@ -112,9 +115,9 @@ public class ShieldStats : MonoBehaviourPunCallbacks, IDamageable, IPunObservabl
         healClone.transform.parent = transform;
         audioSource.PlayOneShot(healingSFX, 1f);
         Destroy(healClone, 2);
-        if (currentHP + HealAmt >= 100f)
+        if (currentHP + HealAmt >= maxHP)
         {
-            currentHP = 100f;
+            currentHP = maxHP;
         }
         else
         {

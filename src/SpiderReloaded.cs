@@ -254,19 +254,25 @@ public class SpiderReloaded : MonoBehaviour
     /// <summary>
     /// Applies per-state agent settings before the behaviour runs. Attack raises acceleration to 60
     /// and zeroes velocity so the spider halts instead of sliding. Idle and Walking restore speed
-    /// 3.5 and acceleration 8.
+    /// 3.5, unless a slow holds it at 0.5 or less until StatusChecks lifts it, and acceleration 8.
     /// </summary>
     void SpiderStateMachine()
     {
         switch (enemyStates)
         {
             case EnemyStates.Idle:
-                spiderNavMesh.speed = 3.5f;
+                if (spiderNavMesh.speed > .5f)
+                {
+                    spiderNavMesh.speed = 3.5f;
+                }
                 spiderNavMesh.acceleration = 8f;
                 idleBehavior();
                 break;
             case EnemyStates.Walking:
-                spiderNavMesh.speed = 3.5f;
+                if (spiderNavMesh.speed > .5f)
+                {
+                    spiderNavMesh.speed = 3.5f;
+                }
                 spiderNavMesh.acceleration = 8f;
                 walkingBehavior();
                 break;
@@ -484,7 +490,7 @@ public class SpiderReloaded : MonoBehaviour
             spiderAnimation.SetInteger("AnimationStates", (int)AnimationStates.Walking);
 
 
-            if (spiderNavMesh.enabled)
+            if (spiderNavMesh.enabled && FindClosestEnemy() != null)
             {
                 spiderNavMesh.destination = FindClosestEnemy().transform.position;
             }
@@ -529,7 +535,8 @@ public class SpiderReloaded : MonoBehaviour
 
     /// <summary>
     /// Holds the Damaged animation for the one-second stunnedTime, then clears isStunned, resumes
-    /// the agent and makes the body kinematic again.
+    /// the agent and makes the body kinematic again. During a knockback StatusChecks counts the
+    /// time instead.
     /// </summary>
     void StunnedBehavior()
     {
@@ -554,7 +561,7 @@ public class SpiderReloaded : MonoBehaviour
             spiderBody.isKinematic = true;
 
         }
-        else
+        else if (spiderBody.isKinematic)
         {
             stunnedTime -= Time.deltaTime;
         }
@@ -616,6 +623,7 @@ public class SpiderReloaded : MonoBehaviour
             if (stunnedTime < 0)
             {
                 spiderNavMesh.speed = 3.5f;
+                stunnedTime = 1f;
             }
             else
             {

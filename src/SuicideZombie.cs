@@ -198,9 +198,8 @@ public class SuicideZombie : MonoBehaviour
     #region EnemyCombatMethod
     /// <summary>
     /// Runs every physics step while a Player or PvP-tagged object stays inside a trigger. It
-    /// enables explosionCollider and applies an impulse of (zombie position - target position) *
-    /// 80. That impulse points toward the zombie and grows with separation: a target 2 units away
-    /// gets a magnitude of 160.
+    /// enables explosionCollider and applies an impulse of 80 pointing from the zombie to the
+    /// target, so targets are blasted away.
     /// </summary>
     private void OnTriggerStay(Collider other)
     {
@@ -208,7 +207,7 @@ public class SuicideZombie : MonoBehaviour
         {
             explosionCollider.enabled = true;
             int radialForce = 80;
-            Vector3 explosionPos = transform.position - other.transform.position;
+            Vector3 explosionPos = (other.transform.position - transform.position).normalized;
 
             if (other.gameObject.GetComponent<Rigidbody>() != null)
             {
@@ -223,7 +222,8 @@ public class SuicideZombie : MonoBehaviour
     /// <summary>
     /// Idle switches the agent off, so an idle zombie stands still; walkingBehavior turns the agent
     /// back on. Attack disables the agent and makes the body kinematic to plant the zombie for the
-    /// blast, so the isStopped guard after it does not run.
+    /// blast, so the isStopped guard after it does not run. Idle and Walking restore speed 3.5,
+    /// unless a slow holds it at 0.5 or less until StatusChecks lifts it.
     /// </summary>
     void TrollStateMachine()
     {
@@ -231,12 +231,18 @@ public class SuicideZombie : MonoBehaviour
         {
             case EnemyStates.Idle:
                 zombieNavMesh.enabled = false;
-                zombieNavMesh.speed = 3.5f;
+                if (zombieNavMesh.speed > .5f)
+                {
+                    zombieNavMesh.speed = 3.5f;
+                }
                 zombieNavMesh.acceleration = 8f;
                 idleBehavior();
                 break;
             case EnemyStates.Walking:
-                zombieNavMesh.speed = 3.5f;
+                if (zombieNavMesh.speed > .5f)
+                {
+                    zombieNavMesh.speed = 3.5f;
+                }
                 zombieNavMesh.acceleration = 8f;
                 walkingBehavior();
                 break;
@@ -349,7 +355,7 @@ public class SuicideZombie : MonoBehaviour
     /// <summary>
     /// Gathers at most one object for each of PvP1 to PvP4, because FindGameObjectWithTag returns a
     /// single match. With none, it falls back to one Player, then Death, then ArenaCheckedIn
-    /// object. With several, a linear scan keeps whichever is nearer; for example, PvP1 at 8 units
+    /// object, or null when there is none. With several, a linear scan keeps whichever is nearer; for example, PvP1 at 8 units
     /// and PvP3 at 5 returns PvP3.
     /// </summary>
     private GameObject FindClosestPvPPlayer()
@@ -393,6 +399,7 @@ public class SuicideZombie : MonoBehaviour
             {
                 return GameObject.FindGameObjectWithTag("ArenaCheckedIn");
             }
+            return null;
         }
 
         if (targetList.Count == 1)
@@ -444,7 +451,7 @@ public class SuicideZombie : MonoBehaviour
         zombieAnimation.SetInteger("AnimationStates", (int)AnimationStates.Walking);
 
 
-        if (zombieNavMesh.enabled)
+        if (zombieNavMesh.enabled && FindClosestPvPPlayer() != null)
         {
             zombieNavMesh.destination = FindClosestPvPPlayer().transform.position;
         }
@@ -517,7 +524,8 @@ public class SuicideZombie : MonoBehaviour
     /// <summary>
     /// A non-kinematic body marks knockback. It counts down 1 s (or 3 s of transformingTime when
     /// isTransforming is set), then resumes the agent and restores kinematic, which ends the check.
-    /// A speed at or below 0.5 marks slowing and returns to 3.5 once stunnedTime runs out.
+    /// A speed at or below 0.5 marks slowing and returns to 3.5 once stunnedTime runs out, which
+    /// then restarts at 1.
     /// </summary>
     void StatusChecks()
     {
@@ -569,6 +577,7 @@ public class SuicideZombie : MonoBehaviour
             if (stunnedTime < 0)
             {
                 zombieNavMesh.speed = 3.5f;
+                stunnedTime = 1f;
             }
             else
             {

@@ -41,7 +41,7 @@ public class TrollGiant : MonoBehaviour
     public float respawnTime;
     /// <summary>
     /// stunnedTime is shared by the stun state, the knockback recovery and the slow recovery in
-    /// StatusChecks, so in a frame where two of them run it drops twice.
+    /// StatusChecks, so in a frame where the slow recovery runs beside another it drops twice.
     /// </summary>
     float stunnedTime;
     #endregion
@@ -174,13 +174,21 @@ public class TrollGiant : MonoBehaviour
     {
         switch (enemyStates)
         {
+            // Idle and Walking restore speed 3.5, unless a slow holds it at 0.5 or less until
+            // StatusChecks lifts it.
             case EnemyStates.Idle:
-                trollNavMesh.speed = 3.5f;
+                if (trollNavMesh.speed > 0.5f)
+                {
+                    trollNavMesh.speed = 3.5f;
+                }
                 trollNavMesh.acceleration = 8;
                 idleBehavior();
                 break;
             case EnemyStates.Walking:
-                trollNavMesh.speed = 3.5f;
+                if (trollNavMesh.speed > 0.5f)
+                {
+                    trollNavMesh.speed = 3.5f;
+                }
                 trollNavMesh.acceleration = 8;
                 walkingBehavior();
                 break;
@@ -323,7 +331,7 @@ public class TrollGiant : MonoBehaviour
         
 
         // Without PvP players it falls back, in order, to an object tagged Player, then Death,
-        // then ArenaCheckedIn.
+        // then ArenaCheckedIn, and returns null when there is none.
         if(listOfPlayers.Count == 0)
         {
             if (GameObject.FindGameObjectWithTag("Player") != null)
@@ -338,6 +346,7 @@ public class TrollGiant : MonoBehaviour
             {
                 return GameObject.FindGameObjectWithTag("ArenaCheckedIn");
             }
+            return null;
         }
         else if (listOfPlayers.Count == 1)
         {
@@ -374,7 +383,7 @@ public class TrollGiant : MonoBehaviour
 
         trollAnimation.SetInteger("AnimationStates", (int)AnimationStates.Walking);
 
-        if (trollNavMesh.enabled)
+        if (trollNavMesh.enabled && FindClosestPvPPlayer() != null)
         {
             // The destination is reset each frame to the target's current position, so the path
             // tracks a moving player.
@@ -387,7 +396,10 @@ public class TrollGiant : MonoBehaviour
     void attackBehavior()
     {
         // Faces the target each frame, so the bite points at it while the agent stands still.
-        this.transform.LookAt(FindClosestPvPPlayer().transform.position);
+        if (FindClosestPvPPlayer() != null)
+        {
+            this.transform.LookAt(FindClosestPvPPlayer().transform.position);
+        }
 
         if (trollNavMesh.enabled)
         {
@@ -438,8 +450,9 @@ public class TrollGiant : MonoBehaviour
 
 
         }
-        else
+        else if (trollBody.isKinematic)
         {
+            // During a knockback StatusChecks counts the time instead.
             stunnedTime -= Time.deltaTime;
         }
     }
@@ -493,13 +506,14 @@ public class TrollGiant : MonoBehaviour
         }
 
         // Speed at or under 0.5 counts as slowed; once stunnedTime runs out the speed returns to
-        // 3.5, without resetting the timer.
+        // 3.5 and the timer to 1.
         if (trollNavMesh.speed <= 0.5f)
         {
 
             if (stunnedTime < 0.0f)
             {
                 trollNavMesh.speed = 3.5f;
+                stunnedTime = 1.0f;
                 return;
             }
 

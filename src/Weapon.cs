@@ -166,7 +166,8 @@ public class Weapon : MonoBehaviour
     public void resetShader()
     {
         // The new Material is a copy of characterMaterial, so later edits to the mesh's material
-        // leave the shared asset unchanged.
+        // leave the shared asset unchanged; the copy it replaces is destroyed.
+        Destroy(playerMesh.material);
         playerMesh.material = new Material(characterMaterial);
     }
 }

@@ -74,7 +74,7 @@ public class BossTests : Scene
 
     // D4
     [Fact]
-    public void ZombieChasesPullsInExplodesOnceDiesAndIsRemoved()
+    public void ZombieChasesBlastsAwayExplodesOnceDiesAndIsRemoved()
     {
         GameObject player = Player();
         PlayerStats stats = player.GetComponent<PlayerStats>();
@@ -83,7 +83,7 @@ public class BossTests : Scene
         Assert.Equal(1, State(zombie, "AnimationStates"));
         Assert.True(Host.RunUntil(() => State(zombie, "AnimationStates") == 2, 3));
         Assert.True(ai.explosionCollider.enabled);
-        Assert.True(player.GetComponent<Rigidbody>().velocity.z > 0);
+        Assert.True(player.GetComponent<Rigidbody>().velocity.z < 0);
 
         for (int loop = 0; loop < 3; loop++)
         {

@@ -270,7 +270,7 @@ public class CombatTests : Scene
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void ShieldBreaksAtZeroHealsUpTo100AndGoesWhenDefeated(bool online)
+    public void ShieldBreaksAtZeroHealsUpToItsMaximumAndGoesWhenDefeated(bool online)
     {
         if (online)
         {
@@ -278,9 +278,12 @@ public class CombatTests : Scene
         }
         ShieldStats shield = World.ShieldObject("Shield", Vector3.zero);
         ShieldStats broken = World.ShieldObject("Shield", new Vector3(5, 0, 0));
+        shield.maxHP = 150;
         shield.currentHP = 90;
         shield.Heal(30);
-        Assert.Equal(100, shield.currentHP);
+        Assert.Equal(120, shield.currentHP);
+        shield.Heal(50);
+        Assert.Equal(150, shield.currentHP);
         broken.Damage(100);
         shield.Defeated();
         Step();
@@ -330,14 +333,18 @@ public class CombatTests : Scene
     }
 
     [Fact]
-    public void EnemyHealthIs10OfflineOr275OnAMutantHealsTo100AndHidesItsBarAtZero()
+    public void EnemyHealthIs10OfflineOr275OnAMutantHealsUpToItAndHidesItsBarAtZero()
     {
         EnemyHealth spider = Spider(Vector3.zero).GetComponent<EnemyHealth>();
         EnemyHealth mutant = Target("Mutant", "Enemy", new Vector3(5, 0, 0)).GetComponent<EnemyHealth>();
         Assert.Equal(10, spider.enemyHealth);
         Assert.Equal(275, mutant.enemyHealth);
         spider.Heal(95);
-        Assert.Equal(100, spider.enemyHealth);
+        mutant.enemyHealth = 250;
+        mutant.Heal(10);
+        Assert.Equal((10f, 260f), (spider.enemyHealth, mutant.enemyHealth));
+        mutant.Heal(20);
+        Assert.Equal(275, mutant.enemyHealth);
         spider.Damage(100);
         Step();
         Assert.False(spider.barPrefab.activeSelf);

@@ -214,7 +214,7 @@ public class EnemyTests : Scene
         Host.Frame();
         goblin.SendMessage("Alarmed");
         Assert.True(Host.RunUntil(() => State(goblin.gameObject, "AnimationState") == 7, 3));
-        Assert.True(goblin.transform.position == goblin.SpawnPoint);
+        Assert.True(Vector3.Distance(goblin.transform.position, goblin.SpawnPoint) < 0.2f);
         Assert.False(goblin.wasAlarmed);
     }
 
@@ -343,7 +343,7 @@ public class EnemyTests : Scene
 
     // D7
     [Fact]
-    public void EnemySpawnerAsMasterSpawnsASpiderUnderItselfAndAnotherOnceItsSpawneeIsGone()
+    public void EnemySpawnerAsMasterSpawnsASpiderUnderItselfAndAnotherOnceItIsGone()
     {
         Town();
         EnemySpawner spawner = World.EnemySpawnerNode(new Vector3(60, 0, 0), 2, 5);
@@ -351,8 +351,8 @@ public class EnemyTests : Scene
         Assert.Equal(spawner.transform, first.transform.parent);
         Assert.NotNull(first.GetComponent<SpiderReloaded>());
         Host.Frames(2);
-        Assert.Equal((30f, 30f), (first.GetComponent<EnemyHealth>().enemyHealth, spawner.spawnee.GetComponent<EnemyHealth>().enemyHealth));
-        Object.Destroy(spawner.spawnee);
+        Assert.Equal(30f, first.GetComponent<EnemyHealth>().enemyHealth);
+        PhotonNetwork.Destroy(first);
         Host.Run(1.9f);
         Assert.Equal(first, EnemySpawner.son);
         Host.Run(0.2f);

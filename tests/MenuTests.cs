@@ -243,13 +243,20 @@ public class MenuTests : Scene
         Assert.Equal(new[] { "Player1" }, PlayerNetManager.PNM.PlayersConnected.Select(p => p.name));
     }
 
-    // A7
-    [Fact]
-    public void DisconnectLeavesTheRoomAndReturnsToTheMenu()
+    // A7: also once the connection has dropped in the town
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void DisconnectLeavesTheRoomAndReturnsToTheMenu(bool dropped)
     {
         JoinGame();
         GameObject oldRoomController = RoomController.room.gameObject;
         MultiplayerSetting settings = MultiplayerSetting.multiplayerSettings;
+        if (dropped)
+        {
+            PhotonNetwork.Disconnect();
+            Host.Frame();
+        }
         World.Node("Leave").AddComponent<Disconnect>().DisconnectPlayer();
         Host.Frames(4);
         Assert.Equal(new[] { settings }, Object.FindObjectsOfType<MultiplayerSetting>());

@@ -134,6 +134,10 @@ public class WorldTests : Scene
         GameObject hero = Hero();
         GameObject bob = Join("Bob", World.CheckIn, out _);
         ArenaNPC arena = Build(World.Arena);
+        Move(hero, World.CheckIn);
+        Move(bob, World.ArenaMaster);
+        Press(KeyCode.E);
+        Assert.True(arena.gameObject.activeSelf && !arena.canvas.activeSelf);
         Move(hero, World.ArenaMaster);
         Assert.Equal(2, arena.playerDetection.GetComponent<PlayerDetection>().Players.Count);
         Assert.Equal(("ArenaCheckedIn", "ArenaCheckedIn"), (hero.tag, bob.tag));
@@ -152,6 +156,13 @@ public class WorldTests : Scene
     public void ArenaWaitsForASecondCheckedInPlayerThenStartsOffline()
     {
         ArenaNPC arena = Offline(World.Arena);
+        arena.playerDetection.GetComponent<PlayerDetection>().addToList = true;
+        GameObject crate = World.Node("Crate", null, "Enemy");
+        World.Box(crate, Vector3.one, false);
+        Move(crate, World.CheckIn);
+        Assert.Equal("Enemy", crate.tag);
+        Move(crate, Vector3.zero);
+        Assert.Equal("Enemy", crate.tag);
         GameObject hero = Player(World.ArenaMaster);
         Host.Frames(4);
         Press(KeyCode.E);
@@ -167,21 +178,30 @@ public class WorldTests : Scene
         Assert.True(arena.ArenaAudio.activeSelf && arena.pvpColliderActive.enabled && !arena.portalObject.activeSelf);
     }
 
+    // E2: players with stats are numbered as they step on, four teams at most, and only a fighter
+    // leaving renumbers them
     [Fact]
-    public void PvPFloorNumbersPlayersWithStatsAndForgetsThemAtFive()
+    public void PvPFloorNumbersUpToFourPlayersWithStatsInTheOrderTheyCome()
     {
         ArenaNPC arena = Offline(World.Arena);
         arena.pvpColliderActive.enabled = true;
-        GameObject[] fighters = Enumerable.Range(0, 6).Select(_ => Player(World.PvPFloor)).ToArray();
+        GameObject[] fighters = Enumerable.Range(0, 6).Select(_ => Player()).ToArray();
         fighters[0].tag = "Enemy";
         fighters[1].tag = "ArenaCheckedIn";
         GameObject decoy = World.Node("Decoy", null, "Player");
         decoy.transform.position = World.PvPFloor;
         World.Box(decoy, Vector3.one, false);
         decoy.AddComponent<Rigidbody>();
-        Host.Frames(4);
-        Assert.Equal(new[] { "Enemy", "PvP1", "PvP2", "PvP3", "PvP4", "PvP5", "Player" }, fighters.Append(decoy).Select(f => f.tag));
-        Assert.Empty(arena.pvpColliderActive.GetComponent<PvPArena>().Players);
+        foreach (int i in new[] { 0, 1, 5, 4, 3, 2 })
+        {
+            Move(fighters[i], World.PvPFloor);
+        }
+        string[] teams = { "Enemy", "PvP1", "Player", "PvP4", "PvP3", "PvP2", "Player" };
+        Assert.Equal(teams, fighters.Append(decoy).Select(f => f.tag));
+        Move(decoy, Vector3.zero);
+        Assert.Equal(teams, fighters.Append(decoy).Select(f => f.tag));
+        Move(fighters[1], Vector3.zero);
+        Assert.Equal(new[] { "Enemy", "Player", "PvP1", "PvP2", "PvP3", "PvP4" }, fighters.Select(f => f.tag));
     }
 
     // E3
@@ -350,6 +370,7 @@ public class WorldTests : Scene
         dropdown.value = 0;
         saved.resolutionApplied = true;
         settings.applyButton.onClick.Invoke();
+        Host.Frame();
         Assert.Equal((1280, 720), (Screen.width, Screen.height));
         Assert.Equal(("1280 x 720 @ 60Hz", 1280, 720, false), (saved.resolutionSaved, saved.width, saved.height, saved.resolutionApplied));
         settings.MusicSlider.value = -40;
@@ -369,6 +390,7 @@ public class WorldTests : Scene
         PlayerNetManager.PNM.SFXValue = -20;
         SettingsScript settings = OpenSettings();
         Assert.Equal((1600, 900), (Screen.width, Screen.height));
+        Assert.Equal("1600 x 900 @ 60Hz", settings.resolutionDropdown.captionText.text);
         Assert.Equal((-40f, -20f), (settings.MusicSlider.value, settings.SFXSlider.value));
         Assert.Equal((0.5f, 1f), (settings.audioSourceMusic.volume, settings.audioSourceSFX.volume));
     }

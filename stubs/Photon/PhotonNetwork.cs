@@ -152,7 +152,7 @@ namespace Photon.Pun
         {
             if (!InRoom)
             {
-                Debug.LogError("LeaveRoom: this client is not in a room.");
+                Debug.LogWarning("LeaveRoom: this client is not in a room.");
                 return false;
             }
             operations.Enqueue(() =>

@@ -187,6 +187,7 @@ namespace UnityEngine
             RunCoroutines();
             CallAll("LateUpdate");
             DestroyDue();
+            Screen.EndFrame();
             if (pendingScene is Scene next)
             {
                 pendingScene = null;
@@ -814,6 +815,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Logs.Add(message?.ToString() ?? "Null");
+        public static void LogWarning(object message) => Host.Logs.Add("Warning: " + message);
 
         public static void LogError(object message)
         {
@@ -890,16 +892,25 @@ namespace UnityEngine
         public static int width => currentResolution.width;
         public static int height => currentResolution.height;
         public static bool fullScreen { get; set; } = true;
+        static Resolution? pending;
 
+        /// <summary>As in Unity, the switch happens when the current frame is finished.</summary>
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            currentResolution = new Resolution { width = width, height = height, refreshRate = 60 };
+            pending = new Resolution { width = width, height = height, refreshRate = 60 };
             fullScreen = fullscreen;
+        }
+
+        internal static void EndFrame()
+        {
+            currentResolution = pending ?? currentResolution;
+            pending = null;
         }
 
         internal static void Restart()
         {
             currentResolution = modes[2];
+            pending = null;
             fullScreen = true;
         }
     }
