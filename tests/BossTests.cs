@@ -125,6 +125,23 @@ public class BossTests : Scene
         Assert.Equal(state, State(zombie, "AnimationStates"));
     }
 
+    // D4, D5: a woken zombie or boss walks to an arena fighter, and on once the fighter is gone
+    [Theory]
+    [InlineData(MonsterSpawner.Monsters.ZombieEnemy, "AnimationStates")]
+    [InlineData(MonsterSpawner.Monsters.MUTANT, "AnimationState")]
+    public void ZombieAndBossWalkToAnArenaFighterAndOnOnceItIsGone(MonsterSpawner.Monsters type, string parameter)
+    {
+        GameObject fighter = Player(new Vector3(0, 0, 5));
+        fighter.tag = "PvP1";
+        GameObject monster = Spawn(type, Vector3.zero);
+        monster.GetComponent<EnemyHealth>().Damage(1);
+        Host.Frames(2);
+        Assert.Equal(1, State(monster, parameter));
+        UnityEngine.Object.Destroy(fighter);
+        Host.Frames(2);
+        Assert.Equal(1, State(monster, parameter));
+    }
+
     [Fact]
     public void ZombieKilledByAHitDiesWithItsDeathCry()
     {

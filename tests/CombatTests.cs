@@ -178,6 +178,7 @@ public class CombatTests : Scene
         Host.Frames(6);
         Assert.Equal(1, arrow.transform.position.z, 3);
         Assert.True(Host.RunUntil(() => spider.enemyHealth < 10, 1));
+        Assert.Equal(6, spider.enemyHealth);
         Assert.NotNull(GameObject.Find("HitEffect(Clone)"));
         Host.Run(0.15f);
         Assert.True(arrow != null);
@@ -187,6 +188,7 @@ public class CombatTests : Scene
 
     [Theory]
     [InlineData("EnemyAttack", "Player", "Player", 2.8, 0.17)]
+    [InlineData("EnemyAttack", "Spider", "Enemy", 0, 0)]
     [InlineData("PvP1", "ShieldedPlayer", "PvP2", 2.8, 0)]
     [InlineData("PvP2", "Player", "PvP2", 0, 4)]
     [InlineData("Shield", "Shield", "Untagged", 4, 0)]
@@ -198,7 +200,7 @@ public class CombatTests : Scene
         RangerProjectile projectile = World.Projectile(tag, new Vector3(0, 0.5f, -0.5f), Quaternion.identity);
         Step();
         Assert.Equal(before - lost, Hp(target), 3);
-        Assert.Equal(tag == "EnemyAttack", projectile.audioSource.played.Any(p => p.clip == projectile.attackSound));
+        Assert.Equal(tag == "EnemyAttack" && targetTag == "Player", projectile.audioSource.played.Any(p => p.clip == projectile.attackSound));
         Host.Run(life - 0.02f);
         Assert.Equal(life > 0, projectile != null);
         Host.Run(0.04f);
@@ -367,6 +369,15 @@ public class CombatTests : Scene
         Step();
         Assert.Equal(90, theirs.playerHealth);
         Assert.Equal(100, mine.playerHealth);
+        // Their client's RPCs, as they arrive here: their name, and their frames without and with a click.
+        PhotonView theirView = theirs.GetComponent<PhotonView>();
+        theirView.RPC("RPC_UpdateNickname", RpcTarget.AllBuffered, "Player100");
+        Assert.Equal(("Player100", mine.NickNameHolderTag.text), (theirs.NickNameHolderTag.text, PhotonNetwork.NickName));
+        theirs.transform.rotation = Quaternion.Euler(0, 180, 0);
+        theirView.RPC("RPC_shooting", RpcTarget.All, false);
+        Assert.Equal(100, mine.playerHealth);
+        theirView.RPC("RPC_shooting", RpcTarget.All, true);
+        Assert.Equal(90, mine.playerHealth);
     }
 
     [Fact]

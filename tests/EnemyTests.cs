@@ -138,6 +138,29 @@ public class EnemyTests : Scene
         Assert.Equal(0, State(enemy));
     }
 
+    // D1–D3: an arena fighter, found by its tag, is chased; once it is gone each carries on
+    [Theory]
+    [InlineData("SPIDER", "AnimationStates", "Alarmed")]
+    [InlineData("GOBLIN", "AnimationState", "Alarmed")]
+    [InlineData("TrollGiant", "AnimationStates")]
+    public void AnEnemyCarriesOnOnceTheArenaFighterItChasesIsGone(string prefab, string parameter, params string[] events)
+    {
+        Town(false);
+        GameObject enemy = Spawn(prefab);
+        enemy.transform.position = Vector3.zero; // on its spawn point
+        GameObject fighter = Player(new Vector3(0, 0, 8));
+        fighter.tag = "PvP1";
+        Host.Frame();
+        foreach (string clipEvent in events)
+        {
+            enemy.SendMessage(clipEvent);
+        }
+        Host.Run(1.5f);
+        Assert.NotEqual(0, State(enemy, parameter));
+        Object.Destroy(fighter);
+        Host.Frames(3);
+    }
+
     // D2
     [Fact]
     public void GoblinIsAlarmedThrowsAKnifeThatHurtsThenDiesDissolvesAndCountsTheKill()
