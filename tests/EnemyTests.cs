@@ -121,16 +121,22 @@ public class EnemyTests : Scene
         Assert.Equal(1, State(spider.gameObject));
     }
 
-    // D1, D3
+    // D1, D3: a slow (a zone's speed 0.5) holds for a second, and a stun after it for another
     [Theory]
     [InlineData("SPIDER", 4)]
     [InlineData("TrollGiant", 3)]
-    public void StunHoldsTheDamagedStateForOneSecond(string prefab, int damaged)
+    public void SlowAndStunEachHoldForOneSecond(string prefab, int damaged)
     {
         Town(false);
         GameObject enemy = Spawn(prefab);
         Player(new Vector3(50, 0, 30));
         MonoBehaviour ai = enemy.GetComponent<SpiderReloaded>() ?? (MonoBehaviour)enemy.GetComponent<TrollGiant>();
+        NavMeshAgent agent = enemy.GetComponent<NavMeshAgent>();
+        agent.speed = 0.5f;
+        Host.Run(0.95f);
+        Assert.Equal(0.5f, agent.speed);
+        Host.Run(0.1f);
+        Assert.Equal(3.5f, agent.speed);
         World.Set(ai, "isStunned", true);
         Host.Run(0.95f);
         Assert.Equal(damaged, State(enemy));

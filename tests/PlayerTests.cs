@@ -209,6 +209,7 @@ public class PlayerTests : Scene
         copy.GetComponent<PlayerStats>().Damage(10);
         Assert.Equal(100, copy.GetComponent<PlayerStats>().currentHP);
         Assert.Equal(new Vector3(0, 10, -5), Camera.main.transform.position);
+        Assert.False(copy.GetComponent<NetworkCameraController>().Mixer.GetFloat("LowHealthPitch", out _));
     }
 
     // B6
@@ -359,6 +360,12 @@ public class PlayerTests : Scene
         Assert.Equal(60f, camera.eulerAngles.x, 0.01f);
         Host.Run(3f);
         Assert.True(Vector3.Distance(player.transform.position + new Vector3(0, 10, -5), camera.position) < 0.05f);
+        Object.Destroy(player);
+        Host.Frame();
+        GameObject next = World.Node("Player", null, "Player");
+        next.transform.position = new Vector3(-20, 0, 0);
+        Host.Run(3f);
+        Assert.True(Vector3.Distance(next.transform.position + new Vector3(0, 10, -5), camera.position) < 0.05f);
     }
 
     [Fact]
@@ -386,6 +393,11 @@ public class PlayerTests : Scene
         Host.Frame();
         Assert.True(follow.PosP.vignette.intensity.value < vignette);
         Assert.False(camera.GetComponent<AudioSource>().isPlaying);
+        Object.Destroy(camera.gameObject);
+        Host.Frames(2);
+        camera = World.MainCamera();
+        Host.Frame();
+        Assert.Equal(new Vector3(40, 10, -5), camera.transform.position);
     }
 
     [Theory]
@@ -424,16 +436,21 @@ public class PlayerTests : Scene
     }
 
     [Fact]
-    public void OnlyTheFirstEffectsManagerStaysAndOutlivesTheScene()
+    public void OnlyTheFirstEffectsManagerStaysAndOutlivesTheSceneFollowingItsPlayer()
     {
-        Town();
+        Host.LoadScene(World.Town);
         EffectsManager first = World.Effects(), second = World.Effects();
         Host.Frame();
         Assert.True(second == null);
-        Host.LoadScene(World.Town);
+        Player();
         Host.Frame();
+        Host.LoadScene(World.Town);
+        GameObject player = Player(new Vector3(3, 0, 3));
+        Host.Frames(2);
         Assert.True(first != null);
         Assert.Same(first, EffectsManager.thisInstance);
+        first.ActivateEffect("Heal");
+        Assert.Equal(player.transform.position, first.particleList[0].particle.transform.position);
     }
 
     // B12
@@ -533,5 +550,10 @@ public class PlayerTests : Scene
         AudioSource source = resume.GetComponent<AudioSource>();
         Assert.Equal(resume.GetComponent<ClickSound>().clickClip, source.played.Single().clip);
         Assert.False(source.playOnAwake);
+        GameObject plain = World.UiNode("Plain");
+        plain.AddComponent<ClickSound>().clickClip = source.played[0].clip;
+        Host.Frame();
+        plain.GetComponent<Button>().onClick.Invoke();
+        Assert.Single(plain.GetComponent<AudioSource>().played);
     }
 }
