@@ -1,8 +1,8 @@
 /*
  * Hitscan shooting for a networked avatar. The owning client sends RPC_shooting to all clients
- * every frame with whether its left mouse button was just clicked. On a click, each client running
- * it raycasts up to 1000 units forward from rayOrigin. If the hit object is tagged Avatar, this avatar's
- * playerDamage is subtracted from that object's AvatarSetup.playerHealth.
+ * every frame with whether its left mouse button was just clicked. On a click, each client
+ * running it raycasts up to 1000 units forward from rayOrigin. If the hit object is tagged Avatar,
+ * this avatar's playerDamage is subtracted from that object's AvatarSetup.playerHealth.
  */
 using Photon.Pun;
 using UnityEngine;

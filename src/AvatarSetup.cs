@@ -1,8 +1,8 @@
 /*
- * Sets up an avatar's party display and stats. Each avatar gets a random nickname from its
- * owner, which a buffered RPC carries to every client. Its portrait moves down 150 UI units per actor number
- * after the first, so up to four party members stack vertically. AvatarCombat reads playerDamage
- * and lowers playerHealth.
+ * Sets up an avatar's party display and stats. Each avatar gets a random nickname from its owner,
+ * which a buffered RPC carries to every client. Its portrait moves down 150 UI units per actor
+ * number after the first, so up to four party members stack vertically. AvatarCombat reads
+ * playerDamage and lowers playerHealth.
  */
 using Photon.Pun;
 using Photon.Realtime;

@@ -2,8 +2,9 @@
  * Drives the single tagged main camera from a player prefab, but only for the instance this client
  * owns, or always when offline. Each late frame it follows the player with SmoothDamp, and snaps
  * instead when the last measured distance exceeds OutofRange. Update refreshes that distance and
- * maps the own player's current HP through Curve into an audio mixer parameter. When enabled, DoPanicEffect picks a
- * vignette tier on the camera's PostP by HP and starts or stops the camera's AudioSource.
+ * maps the own player's current HP through Curve into an audio mixer parameter. When enabled,
+ * DoPanicEffect picks a vignette tier on the camera's PostP by HP and starts or stops the camera's
+ * AudioSource.
  */
 using UnityEngine;
 using Photon.Pun;

@@ -355,8 +355,8 @@ public class SuicideZombie : MonoBehaviour
     /// <summary>
     /// Gathers at most one object for each of PvP1 to PvP4, because FindGameObjectWithTag returns a
     /// single match. With none, it falls back to one Player, then Death, then ArenaCheckedIn
-    /// object, or null when there is none. With several, a linear scan keeps whichever is nearer; for example, PvP1 at 8 units
-    /// and PvP3 at 5 returns PvP3.
+    /// object, or null when there is none. With several, a linear scan keeps whichever is nearer;
+    /// for example, PvP1 at 8 units and PvP3 at 5 returns PvP3.
     /// </summary>
     private GameObject FindClosestPvPPlayer()
     {
