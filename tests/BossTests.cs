@@ -72,7 +72,6 @@ public class BossTests : Scene
 
     static GameObject Zombie(Vector3 at) => (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Enemy_Prefabs/ZombieEnemy"), at, Quaternion.identity);
 
-    // D4
     [Fact]
     public void ZombieChasesBlastsAwayExplodesOnceDiesAndIsRemoved()
     {
@@ -125,7 +124,7 @@ public class BossTests : Scene
         Assert.Equal(state, State(zombie, "AnimationStates"));
     }
 
-    // D4, D5: a woken zombie or boss walks to an arena fighter, and on once the fighter is gone
+    // A woken zombie or boss walks to an arena fighter, and on once the fighter is gone
     [Theory]
     [InlineData(MonsterSpawner.Monsters.ZombieEnemy, "AnimationStates")]
     [InlineData(MonsterSpawner.Monsters.MUTANT, "AnimationState")]
@@ -156,7 +155,6 @@ public class BossTests : Scene
         Assert.Equal(1, Played(zombie, ai.deathSound));
     }
 
-    // D5
     [Fact]
     public void MutantWakesChargesJumpsStompsThenRunsItsDyingRunsAndIsRemoved()
     {
@@ -287,7 +285,6 @@ public class BossTests : Scene
         Assert.False(boss.GetComponent<NavMeshAgent>().isStopped);
     }
 
-    // D6
     [Fact]
     public void SummonerSleepsUntilItsShieldIsEnteredThenReactsRunsToItsSpotAndCasts()
     {

@@ -1,4 +1,5 @@
-// The first tests through the game's own code that need no frames: the missing classes joined in.
+// The game's own classes that need no frames: a shield's damage, the weapon switch, quest counts
+// and a float reference.
 using UnityEngine;
 using Xunit;
 

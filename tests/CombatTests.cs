@@ -1,4 +1,4 @@
-// Combat (C1–C7) through trigger contacts and clicks on objects built as the game's prefabs are;
+// Combat through trigger contacts and clicks on objects built as the game's prefabs are;
 // damage reaches EnemyHealth, PlayerStats and ShieldStats through IDamageable.
 using System.Linq;
 using Photon.Pun;
@@ -72,7 +72,6 @@ public class CombatTests : Scene
         return other;
     }
 
-    // C1
     [Fact]
     public void SwordSwingHitsSpiderOnceLeavingAHitEffectForASecond()
     {
@@ -117,7 +116,6 @@ public class CombatTests : Scene
         Assert.Equal(heal || max == 0, sword.weaponCollider.enabled);
     }
 
-    // C2
     [Fact]
     public void PlayerHitboxStunsPushesAndHurtsSpiderOnce()
     {
@@ -168,7 +166,6 @@ public class CombatTests : Scene
         Assert.Equal(after, stats.currentHP, 3);
     }
 
-    // C3
     [Fact]
     public void ArrowFliesIntoSpiderHurtsItAndIsGoneAFifthOfASecondLater()
     {
@@ -207,7 +204,6 @@ public class CombatTests : Scene
         Assert.True(projectile == null);
     }
 
-    // C4
     [Fact]
     public void DotZoneHurtsSpiderEachTimeItsTimerRunsOut()
     {
@@ -249,7 +245,6 @@ public class CombatTests : Scene
         Assert.Equal(speed, other.GetComponent<PlayerController>().speed);
     }
 
-    // C5
     [Fact]
     public void ShieldsAndPushersKnockEnteringBodiesAway()
     {
@@ -293,7 +288,6 @@ public class CombatTests : Scene
         Assert.True(shield == null);
     }
 
-    // C6
     [Fact]
     public void SpawnedSpiderTakesAHitWithItsSoundNumberAndBar()
     {
@@ -352,7 +346,6 @@ public class CombatTests : Scene
         Assert.False(spider.barPrefab.activeSelf);
     }
 
-    // C7
     [Fact]
     public void AvatarsGetANicknameStackPortraitsByActorAndTheOwnersClickShoots()
     {

@@ -1,4 +1,4 @@
-// The enemies from spawn to removal (D1 spider, D2 goblin archer, D3 troll, D7 spawners) and the
+// The enemies from spawn to removal (spider, goblin archer, troll, spawners) and the
 // rules their choices rest on, on prefabs built as the game's, with the clips' events sent by name.
 using ExitGames.Client.Photon;
 using Photon.Pun;
@@ -67,7 +67,6 @@ public class EnemyTests : Scene
         Assert.True(enemy == null);
     }
 
-    // D1
     [Fact]
     public void SpiderAlarmsChasesBitesOnceThenDiesDissolvesAndCountsTheKill()
     {
@@ -84,7 +83,7 @@ public class EnemyTests : Scene
         Assert.Equal(1, QuestManager.questManager.questItems["Kill spiders."]);
     }
 
-    // D1: aggro 10, stopping distance 1: at 12 it idles, at 1.5 it is alarmed (radius 12), at 0.9 it attacks
+    // Aggro 10, stopping distance 1: at 12 it idles, at 1.5 it is alarmed (radius 12), at 0.9 it attacks
     [Theory]
     [InlineData(12, 0, 10)]
     [InlineData(1.5f, 1, 12)]
@@ -101,7 +100,7 @@ public class EnemyTests : Scene
         Assert.Equal(radius, spider.aggroRadius);
     }
 
-    // D1: home means within 0.2 of the spawn point, so the agent here stops at 0 (the prefab's 1.5 never gets there)
+    // Home means within 0.2 of the spawn point, so the agent here stops at 0 (the prefab's 1.5 never gets there)
     [Fact]
     public void SpiderPast30FromSpawnWalksHomeThenGuardsAgain()
     {
@@ -121,7 +120,7 @@ public class EnemyTests : Scene
         Assert.Equal(1, State(spider.gameObject));
     }
 
-    // D1, D3: a slow (a zone's speed 0.5) holds for a second, and a stun after it for another
+    // A slow (a zone's speed 0.5) holds for a second, and a stun after it for another
     [Theory]
     [InlineData("SPIDER", 4)]
     [InlineData("TrollGiant", 3)]
@@ -144,7 +143,7 @@ public class EnemyTests : Scene
         Assert.Equal(0, State(enemy));
     }
 
-    // D1–D3: an arena fighter, found by its tag, is chased; once it is gone each carries on
+    // An arena fighter, found by its tag, is chased; once it is gone each carries on
     [Theory]
     [InlineData("SPIDER", "AnimationStates", "Alarmed")]
     [InlineData("GOBLIN", "AnimationState", "Alarmed")]
@@ -167,7 +166,6 @@ public class EnemyTests : Scene
         Host.Frames(3);
     }
 
-    // D2
     [Fact]
     public void GoblinIsAlarmedThrowsAKnifeThatHurtsThenDiesDissolvesAndCountsTheKill()
     {
@@ -189,7 +187,7 @@ public class EnemyTests : Scene
         Assert.Equal(1, QuestManager.questManager.questItems["Kill goblins."]);
     }
 
-    // D2: aggro 10 stops it at 7: it walks in at 8, keeps its state at 6.5, at 5 backs away a quarter
+    // Aggro 10 stops it at 7: it walks in at 8, keeps its state at 6.5, at 5 backs away a quarter
     // of the offset with its back collider on, and holds still once that touches a wall
     [Fact]
     public void GoblinWalksInAt8HoldsAt65BacksAwayAt5UntilAWall()
@@ -215,7 +213,7 @@ public class EnemyTests : Scene
         Assert.Equal(9, State(goblin, "AnimationState"));
     }
 
-    // D2: maxAngle 60 and radius 10; the ray's first hit must be the player
+    // MaxAngle 60 and radius 10; the ray's first hit must be the player
     [Theory]
     [InlineData(0, 5, false, true)]
     [InlineData(3, 5, false, true)]
@@ -234,7 +232,6 @@ public class EnemyTests : Scene
         Assert.Equal(seen, goblin.inFOV(goblin.transform, player.transform, 60, 10));
     }
 
-    // D2
     [Fact]
     public void AlarmedGoblinWithNoTargetWalksBackToItsSpawnPointAndSits()
     {
@@ -247,7 +244,6 @@ public class EnemyTests : Scene
         Assert.False(goblin.wasAlarmed);
     }
 
-    // D3
     [Fact]
     public void TrollWalksUpBitesAnArenaFighterOnceThenDiesDissolvesAndGoes()
     {
@@ -266,7 +262,7 @@ public class EnemyTests : Scene
         Dies(troll, "AnimationStates", 4, 25, "StartDissolving");
     }
 
-    // D2, D3: offline each has 10 health, and one player's hit (20 to 24) kills it
+    // Offline each has 10 health, and one player's hit (20 to 24) kills it
     [Theory]
     [InlineData("GOBLIN", "AnimationState", 6)]
     [InlineData("TrollGiant", "AnimationStates", 4)]
@@ -283,7 +279,7 @@ public class EnemyTests : Scene
         Assert.True(enemy.GetComponent<EnemyHealth>().enemyHealth <= 0);
     }
 
-    // D3: with stopping distance 3 the troll walks at 2.5 unless mid-bite, attacks at 1.5, keeps its
+    // With stopping distance 3 the troll walks at 2.5 unless mid-bite, attacks at 1.5, keeps its
     // state at 5 mid-bite, and goes for an arena fighter before a nearer player
     [Theory]
     [InlineData(12, false, false, 0)]
@@ -310,7 +306,6 @@ public class EnemyTests : Scene
         Assert.Equal(state, State(troll));
     }
 
-    // D7
     [Fact]
     public void MasterSpawnerHandsItsStatsToTheRoomEnemyAndRespawnsIt()
     {
@@ -332,7 +327,6 @@ public class EnemyTests : Scene
         Assert.Equal(10, spawner.respawnCurrentTime);
     }
 
-    // D7
     [Fact]
     public void ClientSpawnerAdoptsTheMastersEnemyAndFollowsItsCountdown()
     {
@@ -349,7 +343,6 @@ public class EnemyTests : Scene
         Assert.Equal(7.5f, spawner.respawnCurrentTime);
     }
 
-    // D7
     [Fact]
     public void SpawnEventFromAnotherClientRebuildsSpiderAndGoblinButAMalformedOneIsDropped()
     {
@@ -370,7 +363,6 @@ public class EnemyTests : Scene
         Assert.True(spider.transform.position == at && spider.SpawnPoint == at && goblin.SpawnPoint == at);
     }
 
-    // D7
     [Fact]
     public void EnemySpawnerAsMasterSpawnsASpiderUnderItselfAndAnotherOnceItIsGone()
     {

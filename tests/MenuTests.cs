@@ -1,5 +1,5 @@
-// Menus, lobby and rooms (A1–A11) through the main menu scene as the game builds it, on the
-// Photon stand-in, with a second client where a job needs another player.
+// Menus, lobby and rooms through the main menu scene as the game builds it, on the
+// Photon stand-in, with a second client where a test needs another player.
 using System.Linq;
 using Photon.Pun;
 using Photon.Realtime;
@@ -35,7 +35,6 @@ public class MenuTests : Scene
         return PhotonNetwork.CurrentRoom;
     }
 
-    // A1
     [Fact]
     public void ConnectsAtStartAndTurnsTheLobbyButtonGreen()
     {
@@ -48,7 +47,6 @@ public class MenuTests : Scene
         Assert.Equal(Color.green, Find("LobbyButton").GetComponent<Image>().color);
     }
 
-    // A2
     [Fact]
     public void LoginSetsTheNicknameAndJoinsTheLobby()
     {
@@ -77,7 +75,6 @@ public class MenuTests : Scene
         Assert.False(Menu.namePanel.activeSelf);
     }
 
-    // A3
     [Fact]
     public void PlayCreatesRoom0AndOnAnotherFailureRoom1()
     {
@@ -100,7 +97,6 @@ public class MenuTests : Scene
         Assert.False(PhotonNetwork.InRoom);
     }
 
-    // A4
     [Theory]
     [InlineData("Arena", "Arena")]
     [InlineData("", "Room-1")]
@@ -119,7 +115,6 @@ public class MenuTests : Scene
         Assert.Equal(typed == "Taken" ? 4 : 2, PhotonNetwork.CurrentRoom.MaxPlayers);
     }
 
-    // A5
     /// <summary>Bob's and Ann's rooms, and Hero's lobby menu open on the list of them.</summary>
     static Transform Lobby(out RemoteClient ann, byte bobsPlaces = 0)
     {
@@ -194,7 +189,7 @@ public class MenuTests : Scene
         Assert.False(PhotonNetwork.InRoom);
     }
 
-    // A3, A6: Play creates a room as master, or joins another player's room and follows its master into the town.
+    // Play creates a room as master, or joins another player's room and follows its master into the town.
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -243,7 +238,7 @@ public class MenuTests : Scene
         Assert.Equal(new[] { "Player1" }, PlayerNetManager.PNM.PlayersConnected.Select(p => p.name));
     }
 
-    // A7: also once the connection has dropped in the town
+    // Leaving also works once the connection has dropped in the town
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -278,7 +273,6 @@ public class MenuTests : Scene
         Assert.Equal(World.MainMenu, SceneManager.GetActiveScene().name);
     }
 
-    // A8
     [Fact]
     public void NetworkInfoShowsTheRoomOrTheOfflineMessage()
     {
@@ -291,7 +285,6 @@ public class MenuTests : Scene
         Assert.Contains(PhotonNetwork.ServerAddress, info.text);
     }
 
-    // A9
     [Fact]
     public void SplashScreensLoadTheNextSceneAfterThreeSeconds()
     {
@@ -316,7 +309,6 @@ public class MenuTests : Scene
         Assert.True(Fade.animator.GetBool("FadeOut") && Fade.animator.GetBool("CreateRoom") && Fade.animator.GetBool("PortalFade"));
     }
 
-    // A10
     [Fact]
     public void MainMenuButtonsOpenAndClosePanelsLoadScenesAndQuit()
     {
@@ -340,7 +332,6 @@ public class MenuTests : Scene
         Assert.Equal(World.Intro, SceneManager.GetActiveScene().name);
     }
 
-    // A11
     [Fact]
     public void CharacterPickIsSavedAndReadBackAfterARestart()
     {

@@ -1,4 +1,5 @@
-// The player's jobs (B2–B13) on the game's Player prefab in the town, input through the host.
+// The player's moves, attacks, classes, abilities, health, cameras, effects and menus on the
+// game's Player prefab in the town, input through the host.
 using System.Linq;
 using Photon.Pun;
 using UnityEngine;
@@ -42,7 +43,6 @@ public class PlayerTests : Scene
     static Image Overlay(GameObject player, string name) => player.transform.Find("Canvas/Cooldown Overlay " + name).GetComponent<Image>();
     static int Count(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
 
-    // B2
     [Fact]
     public void DashRollsWithEchoesAtTheHipsAndComesBackAfterItsCooldown()
     {
@@ -83,7 +83,6 @@ public class PlayerTests : Scene
         Assert.True(player.position.z - start > walked + 3, walked + " walking, " + (player.position.z - start) + " dashing");
     }
 
-    // B3
     [Theory]
     [InlineData(0)]
     [InlineData(1)]
@@ -115,7 +114,6 @@ public class PlayerTests : Scene
         Assert.Equal(0, controller.anim.GetInteger("Attack"));
     }
 
-    // B4
     [Fact]
     public void ChangeWeaponCyclesTheClassesTheirModelsAndActionBars()
     {
@@ -141,7 +139,6 @@ public class PlayerTests : Scene
         }
     }
 
-    // B5
     [Theory]
     [InlineData(1, "Ability3", 2)]
     [InlineData(2, "Ability2", 1)]
@@ -187,7 +184,7 @@ public class PlayerTests : Scene
         Assert.All(overlays, o => Assert.True(o.activeSelf));
     }
 
-    // B5, B6, B10: what the owner does, its remote copy never does
+    // What the owner does, its remote copy never does
     [Fact]
     public void ARemoteCopyNeverCastsTakesNoDamageNorMovesTheCamera()
     {
@@ -212,7 +209,6 @@ public class PlayerTests : Scene
         Assert.False(copy.GetComponent<NetworkCameraController>().Mixer.GetFloat("LowHealthPitch", out _));
     }
 
-    // B6
     [Fact]
     public void DamageAndHealingChangeHealthAndTheOrbShowsIt()
     {
@@ -264,7 +260,6 @@ public class PlayerTests : Scene
         Assert.Equal(42, bobs.currentHP);
     }
 
-    // B7
     [Fact]
     public void AtNoHealthThePlayerDiesAndRespawnsFiveSecondsLater()
     {
@@ -286,7 +281,6 @@ public class PlayerTests : Scene
         Assert.False(controller.controllerLock);
     }
 
-    // B8
     [Fact]
     public void ASlowAndTheSlowAreaWearOff()
     {
@@ -324,7 +318,6 @@ public class PlayerTests : Scene
         Assert.False(controller.shieldOn || player.GetComponent<Rigidbody>().isKinematic);
     }
 
-    // B9
     [Theory]
     [InlineData("Player", false, true)]
     [InlineData("PvP4", false, true)]
@@ -346,7 +339,6 @@ public class PlayerTests : Scene
         Assert.Equal(heals, !orb.activeSelf);
     }
 
-    // B10
     [Fact]
     public void TheLocalCameraTrailsThePlayerWhoMovesAndTurns()
     {
@@ -413,7 +405,6 @@ public class PlayerTests : Scene
         Assert.Equal((max, min, smooth), (post.maxIntensity, post.minIntensity, post.smooot));
     }
 
-    // B11
     [Fact]
     public void EffectsPlayByNameOnThePlayerUntilStopped()
     {
@@ -453,7 +444,6 @@ public class PlayerTests : Scene
         Assert.Equal(player.transform.position, first.particleList[0].particle.transform.position);
     }
 
-    // B12
     [Fact]
     public void EscapeAndResumeFlipThePause()
     {
@@ -510,7 +500,6 @@ public class PlayerTests : Scene
         Assert.True(sidebar.activeSelf);
     }
 
-    // B13
     [Fact]
     public void TheCursorTurnsToAttackOverAnAttackable()
     {

@@ -1,12 +1,11 @@
-// The town scene offline, through the engine loop: the player's movement and aim (B1) and the
-// monster spawner's spawn and respawn (D7, offline part).
+// The town scene offline, through the engine loop: the player's movement and aim and the
+// monster spawner's spawn and respawn.
 using UnityEngine;
 using Xunit;
 using State = PlayerController.PlayerState;
 
 public class TownTests : Scene
 {
-    // B1
     [Fact]
     public void PlayerMovesWithTheAxesAndFacesTheMousePointOnTheFloor()
     {
@@ -30,7 +29,6 @@ public class TownTests : Scene
         Assert.Equal(State.Idle, controller.currentState);
     }
 
-    // D7
     [Fact]
     public void OfflineSpawnerSpawnsItsMonsterAndRespawnsItAfterTheCountdown()
     {

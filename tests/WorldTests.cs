@@ -1,4 +1,4 @@
-// The world's jobs E1–E6: quest NPCs, the PvP arena, teleports and doors, the party list and HUD,
+// The world: quest NPCs, the PvP arena, teleports and doors, the party list and HUD,
 // and the settings menu. A party is Hero's client played from the menu into Room0's town, joined
 // by other clients through the Photon stand-in.
 using System;
@@ -68,7 +68,6 @@ public class WorldTests : Scene
 
     static int State(Component npc) => npc.GetComponent<Animator>().GetInteger("AnimationStates");
 
-    // E1
     [Fact]
     public void ArcherWalksItsSpotsInOrderWaitingAtEach()
     {
@@ -127,7 +126,6 @@ public class WorldTests : Scene
         }
     }
 
-    // E2
     [Fact]
     public void TwoCheckedInPlayersStartTheArenaAndFightNumbered()
     {
@@ -178,7 +176,7 @@ public class WorldTests : Scene
         Assert.True(arena.ArenaAudio.activeSelf && arena.pvpColliderActive.enabled && !arena.portalObject.activeSelf);
     }
 
-    // E2: players with stats are numbered as they step on, four teams at most, and only a fighter
+    // Players with stats are numbered as they step on, four teams at most, and only a fighter
     // leaving renumbers them
     [Fact]
     public void PvPFloorNumbersUpToFourPlayersWithStatsInTheOrderTheyCome()
@@ -204,7 +202,6 @@ public class WorldTests : Scene
         Assert.Equal(new[] { "Enemy", "Player", "PvP1", "PvP2", "PvP3", "PvP4" }, fighters.Select(f => f.tag));
     }
 
-    // E3
     [Fact]
     public void PortalShowsForAPlayerAndMovesAvatarsFadingOnlyOurs()
     {
@@ -255,7 +252,6 @@ public class WorldTests : Scene
         Assert.False(prompt.activeSelf);
     }
 
-    // E4
     [Fact]
     public void PartyListIsSortedByActorAndNamedAfterIt()
     {
@@ -296,7 +292,6 @@ public class WorldTests : Scene
         Assert.Equal("Player(Clone)", player.name);
     }
 
-    // E5
     [Fact]
     public void PartyHudShowsEachListedPlayersNameAndHealth()
     {
@@ -348,7 +343,6 @@ public class WorldTests : Scene
         Assert.Same(hud.PortraitHPBar[0], player.GetComponent<HealthBarScript>().healthSlider);
     }
 
-    // E6
     static SettingsScript OpenSettings()
     {
         GameObject.Find("Canvas").GetComponent<SceneChange>().OpenSettingPanel();
