@@ -111,13 +111,13 @@ public class BossTests : Scene
     [InlineData(1.2f, 0f, 1)] // Walking
     [InlineData(0.8f, 0f, 2)] // within stoppingDistance 1: Attack
     [InlineData(0.8f, 5f, 1)] // PvP targets (at 8 and 5) come before the Player: walks to the nearer
-    public void ZombieStateFollowsTheDistanceToItsTarget(float player, float pvp, int state)
+    public void ZombieStateFollowsTheDistanceToItsTarget(float playerZ, float pvpZ, int state)
     {
-        Player(new Vector3(0, 0, player));
-        if (pvp > 0)
+        Player(new Vector3(0, 0, playerZ));
+        if (pvpZ > 0)
         {
             World.Node("Team1", null, "PvP1").transform.position = new Vector3(0, 0, 8);
-            World.Node("Team3", null, "PvP3").transform.position = new Vector3(0, 0, pvp);
+            World.Node("Team3", null, "PvP3").transform.position = new Vector3(0, 0, pvpZ);
         }
         GameObject zombie = Zombie(Vector3.zero);
         Host.Frame();

@@ -376,7 +376,7 @@ public class CombatTests : Scene
     [Fact]
     public void NickNameTagTextWinsOverTheRandomNickname()
     {
-        AvatarSetup avatar = ((GameObject)Object.Instantiate(World.AvatarPrefab())).GetComponent<AvatarSetup>();
+        AvatarSetup avatar = Object.Instantiate(World.AvatarPrefab()).GetComponent<AvatarSetup>();
         avatar.NickNameTag.text = "Hero";
         Step();
         Assert.Equal("Hero", PhotonNetwork.NickName);

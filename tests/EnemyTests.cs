@@ -124,7 +124,7 @@ public class EnemyTests : Scene
     [Theory]
     [InlineData("SPIDER", 4)]
     [InlineData("TrollGiant", 3)]
-    public void SlowAndStunEachHoldForOneSecond(string prefab, int damaged)
+    public void SlowAndStunEachHoldForOneSecond(string prefab, int damagedState)
     {
         Town(false);
         GameObject enemy = Spawn(prefab);
@@ -138,7 +138,7 @@ public class EnemyTests : Scene
         Assert.Equal(3.5f, agent.speed);
         World.Set(ai, "isStunned", true);
         Host.Run(0.95f);
-        Assert.Equal(damaged, State(enemy));
+        Assert.Equal(damagedState, State(enemy));
         Host.Run(0.1f);
         Assert.Equal(0, State(enemy));
     }
@@ -347,17 +347,17 @@ public class EnemyTests : Scene
     public void SpawnEventFromAnotherClientRebuildsSpiderAndGoblinButAMalformedOneIsDropped()
     {
         RemoteClient host = Client();
-        MonsterSpawner goblins = World.MonsterSpawnerNode("GoblinSpawner", MonsterSpawner.Monsters.GOBLIN, new Vector3(30, 0, 0));
-        MonsterSpawner spiders = GameObject.Find("SpiderSpawner").GetComponent<MonsterSpawner>();
+        MonsterSpawner goblinSpawner = World.MonsterSpawnerNode("GoblinSpawner", MonsterSpawner.Monsters.GOBLIN, new Vector3(30, 0, 0));
+        MonsterSpawner spiderSpawner = GameObject.Find("SpiderSpawner").GetComponent<MonsterSpawner>();
         RaiseEventOptions others = new RaiseEventOptions { Receivers = ReceiverGroup.Others };
         Vector3 at = new Vector3(5, 0, 5);
         host.RaiseEvent(0, new object[] { at, Quaternion.identity, 2001, 40, 8f, 12f }, others, new SendOptions());
         Host.Frame();
-        Assert.True(goblins.HeyMonster == null && spiders.HeyMonster == null);
+        Assert.True(goblinSpawner.HeyMonster == null && spiderSpawner.HeyMonster == null);
         host.RaiseEvent(0, new object[] { at, Quaternion.identity, 2001, 40f, 8f, 12f }, others, new SendOptions());
         Host.Frames(2);
-        SpiderReloaded spider = spiders.HeyMonster.GetComponent<SpiderReloaded>();
-        GoblinAI goblin = goblins.HeyMonster.GetComponent<GoblinAI>();
+        SpiderReloaded spider = spiderSpawner.HeyMonster.GetComponent<SpiderReloaded>();
+        GoblinAI goblin = goblinSpawner.HeyMonster.GetComponent<GoblinAI>();
         Assert.Equal((40f, 8f, 12f, 2001), (spider.GetComponent<EnemyHealth>().enemyHealth, spider.biteDamage, spider.defaultAggroRadius, spider.GetComponent<PhotonView>().ViewID));
         Assert.Equal((40f, 8f, 12f, 2001), (goblin.GetComponent<EnemyHealth>().enemyHealth, goblin.attackDamage, goblin.defaultAggroRadius, goblin.GetComponent<PhotonView>().ViewID));
         Assert.True(spider.transform.position == at && spider.SpawnPoint == at && goblin.SpawnPoint == at);

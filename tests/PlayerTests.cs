@@ -8,7 +8,7 @@ using Xunit;
 
 public class PlayerTests : Scene
 {
-    static GameObject Town()
+    static GameObject PlayerInTown()
     {
         Host.LoadScene(World.Town);
         GameObject player = Player(new Vector3(10, 0, -10));
@@ -46,7 +46,7 @@ public class PlayerTests : Scene
     [Fact]
     public void DashRollsWithEchoesAtTheHipsAndComesBackAfterItsCooldown()
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         PlayerController controller = player.GetComponent<PlayerController>();
         EchoEffect echo = player.GetComponent<EchoEffect>();
         Press("Dash");
@@ -72,7 +72,7 @@ public class PlayerTests : Scene
     [Fact]
     public void ADashCarriesThePlayerFurtherThanAWalkOfTheSameTime()
     {
-        Transform player = Town().transform;
+        Transform player = PlayerInTown().transform;
         Host.SetAxis("Vertical", 1);
         float start = player.position.z;
         Host.Run(0.5f);
@@ -89,7 +89,7 @@ public class PlayerTests : Scene
     [InlineData(2)]
     public void AttackSwingsTheActiveClassUntilTheClipReleasesIt(int weapon)
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         PlayerController controller = player.GetComponent<PlayerController>();
         Class(weapon);
         GameObject model = player.GetComponent<PlayerCombat>().weapons[weapon].weaponModels;
@@ -105,7 +105,7 @@ public class PlayerTests : Scene
     [Fact]
     public void AnUnreleasedAttackFreesItselfAfterTwoSeconds()
     {
-        PlayerController controller = Town().GetComponent<PlayerController>();
+        PlayerController controller = PlayerInTown().GetComponent<PlayerController>();
         Press("Attack");
         Host.Run(1.9f);
         Assert.True(controller.actionFlag);
@@ -117,7 +117,7 @@ public class PlayerTests : Scene
     [Fact]
     public void ChangeWeaponCyclesTheClassesTheirModelsAndActionBars()
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         PlayerController controller = player.GetComponent<PlayerController>();
         PlayerCombat combat = player.GetComponent<PlayerCombat>();
         GameObject[] bars = { controller.warriorBar, controller.mageBar, controller.rogueBar };
@@ -144,7 +144,7 @@ public class PlayerTests : Scene
     [InlineData(2, "Ability2", 1)]
     public void AbilityCastsLocksAndFillsItsOverlayThenCastsAgainAfterItsCooldown(int weapon, string button, int index)
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         PlayerController controller = player.GetComponent<PlayerController>();
         Class(weapon);
         Ability ability = player.GetComponent<PlayerCombat>().currentWeapon.weaponAbilities[index];
@@ -175,7 +175,7 @@ public class PlayerTests : Scene
     [Fact]
     public void OverlaysHideWhileThePointerIsOverThem()
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         CooldownFadeScript cooldowns = player.GetComponent<PlayerController>().cooldownScript;
         GameObject[] overlays = { cooldowns.cooldownOverlay1, cooldowns.cooldownOverlay2, cooldowns.cooldownOverlay3, cooldowns.cooldownDashOverlay };
         cooldowns.OnPointerEnter(null);
@@ -212,7 +212,7 @@ public class PlayerTests : Scene
     [Fact]
     public void DamageAndHealingChangeHealthAndTheOrbShowsIt()
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         PlayerStats stats = player.GetComponent<PlayerStats>();
         Class(1);
         stats.Damage(50);
@@ -234,7 +234,7 @@ public class PlayerTests : Scene
     [InlineData(2, 90)]
     public void TheWarriorTakesThirtyPercentLessDamage(int weapon, float left)
     {
-        PlayerStats stats = Town().GetComponent<PlayerStats>();
+        PlayerStats stats = PlayerInTown().GetComponent<PlayerStats>();
         Class(weapon);
         stats.Damage(10);
         Assert.Equal(left, stats.currentHP, 0.001f);
@@ -263,7 +263,7 @@ public class PlayerTests : Scene
     [Fact]
     public void AtNoHealthThePlayerDiesAndRespawnsFiveSecondsLater()
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         PlayerController controller = player.GetComponent<PlayerController>();
         player.GetComponent<PlayerStats>().Damage(200);
         Host.Frame();
@@ -284,7 +284,7 @@ public class PlayerTests : Scene
     [Fact]
     public void ASlowAndTheSlowAreaWearOff()
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         PlayerController controller = player.GetComponent<PlayerController>();
         Collider slowArea = player.GetComponent<PlayerCombat>().slowArea;
         controller.speed = 3.5f;
@@ -304,7 +304,7 @@ public class PlayerTests : Scene
     [Fact]
     public void TheTownSwitchesTheObstacleAndAShieldTheBody()
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         PlayerController controller = player.GetComponent<PlayerController>();
         GameObject shield = World.Node("Shield", player.transform, "Shield");
         shield.AddComponent<Shield>();
@@ -325,7 +325,7 @@ public class PlayerTests : Scene
     [InlineData("Player", true, false)]
     public void AHealingOrbHealsAPlayerThatEntersUnlessShielded(string tag, bool shielded, bool heals)
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         PlayerStats stats = player.GetComponent<PlayerStats>();
         stats.currentHP = 50;
         player.tag = tag;
@@ -363,7 +363,7 @@ public class PlayerTests : Scene
     [Fact]
     public void TheNetworkCameraFollowsItsPlayerAndPanicsAtLowHealth()
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         PlayerStats stats = player.GetComponent<PlayerStats>();
         NetworkCameraController follow = player.GetComponent<NetworkCameraController>();
         Camera camera = Camera.main;
@@ -398,7 +398,7 @@ public class PlayerTests : Scene
     [InlineData(45, 0.3f, 0.1f, 2f)]
     public void ThePanicTierFollowsHealth(float hp, float max, float min, float smooth)
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         player.GetComponent<PlayerStats>().currentHP = hp;
         Host.Frame();
         PostP post = Camera.main.GetComponent<PostP>();
@@ -408,7 +408,7 @@ public class PlayerTests : Scene
     [Fact]
     public void EffectsPlayByNameOnThePlayerUntilStopped()
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         EffectsManager effects = World.Effects();
         ParticleSystem heal = effects.particleList[0].particle;
         effects.ActivateEffect("Heal");
@@ -447,7 +447,7 @@ public class PlayerTests : Scene
     [Fact]
     public void EscapeAndResumeFlipThePause()
     {
-        Town();
+        PlayerInTown();
         PauseScript pause = World.Menus();
         Host.Frame();
         Assert.False(pause.pausePanel.activeSelf);
@@ -469,7 +469,7 @@ public class PlayerTests : Scene
     [Fact]
     public void PauseMenuClosesSettingsFirstAndHidesTheQuestPanels()
     {
-        PauseMenu menu = World.PauseMenu(Town());
+        PauseMenu menu = World.PauseMenu(PlayerInTown());
         Host.Frame();
         menu.settingsPanel.SetActive(true);
         QuestUIManager.uiManager.questPanel.SetActive(true);
@@ -487,7 +487,7 @@ public class PlayerTests : Scene
     [Fact]
     public void F1SwapsTheControlsPanelAndItsSidebar()
     {
-        Town();
+        PlayerInTown();
         Transform menus = World.Menus().transform;
         GameObject controls = menus.Find("Controls").gameObject, sidebar = menus.Find("F1 Sidebar").gameObject;
         Assert.False(controls.activeSelf);
@@ -503,7 +503,7 @@ public class PlayerTests : Scene
     [Fact]
     public void TheCursorTurnsToAttackOverAnAttackable()
     {
-        GameObject player = Town();
+        GameObject player = PlayerInTown();
         Host.Frame();
         CursorController cursor = World.Cursors();
         Transform spider = GameObject.FindWithTag("Enemy").transform;
@@ -530,7 +530,7 @@ public class PlayerTests : Scene
     [Fact]
     public void AClickSoundButtonPlaysItsClip()
     {
-        Town();
+        PlayerInTown();
         PauseScript pause = World.Menus();
         Press(KeyCode.Escape);
         Host.Frame();
