@@ -63,11 +63,11 @@ public static class Program
         string[] states = { "idle", "alarmed", "walking", "attacking", "stunned", "dying" };
         for (float t = 0; t < 60f && enemy.enemyHealth > 0; t += Frame)
         {
-            Vector3 gap = spider.transform.position - player.transform.position;
-            gap.y = 0;
-            bool close = gap.magnitude < 2.2f;
-            Host.SetAxis("Horizontal", close ? 0 : gap.normalized.x);
-            Host.SetAxis("Vertical", close ? 0 : gap.normalized.z);
+            Vector3 toSpider = spider.transform.position - player.transform.position;
+            toSpider.y = 0;
+            bool close = toSpider.magnitude < 2.2f;
+            Host.SetAxis("Horizontal", close ? 0 : toSpider.normalized.x);
+            Host.SetAxis("Vertical", close ? 0 : toSpider.normalized.z);
             Host.MousePosition = ScreenPoint(spider.transform.position);
             Host.SetButton("Attack", close && (int)(t * 2) % 2 == 0);
             Host.Frame(Frame);

@@ -53,13 +53,13 @@ public static partial class World
     public static EffectsManager Effects()
     {
         GameObject manager = Node("EffectsManager");
-        ParticleSettings[] list = { new ParticleSettings { particleName = "Heal" }, new ParticleSettings { particleName = "Rage" } };
-        foreach (ParticleSettings effect in list)
+        ParticleSettings[] particles = { new ParticleSettings { particleName = "Heal" }, new ParticleSettings { particleName = "Rage" } };
+        foreach (ParticleSettings effect in particles)
         {
             effect.particle = Node(effect.particleName, manager.transform).AddComponent<ParticleSystem>();
         }
         EffectsManager effects = manager.AddComponent<EffectsManager>();
-        effects.particleList = list;
+        effects.particleList = particles;
         return effects;
     }
 
