@@ -106,7 +106,6 @@ namespace Photon.Pun
         }
 
         public bool IsWriting { get; }
-        public bool IsReading => !IsWriting;
 
         public void SendNext(object obj)
         {

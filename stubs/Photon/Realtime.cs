@@ -28,19 +28,11 @@ namespace Photon.Realtime
         internal RoomInfo(Room room, bool removed)
         {
             Name = room.Name;
-            PlayerCount = room.PlayerCount;
-            MaxPlayers = room.MaxPlayers;
-            IsOpen = room.IsOpen;
-            IsVisible = room.IsVisible;
             // The lobby lists only rooms that can be joined.
             RemovedFromList = removed || !room.IsOpen || !room.IsVisible || room.IsFull;
         }
 
         public string Name { get; }
-        public int PlayerCount { get; }
-        public byte MaxPlayers { get; }
-        public bool IsOpen { get; }
-        public bool IsVisible { get; }
         public bool RemovedFromList { get; }
     }
 

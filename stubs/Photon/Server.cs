@@ -22,12 +22,6 @@ namespace Photon.Pun
         internal static readonly List<Room> rooms = new List<Room>();
         internal static readonly Dictionary<int, int> lastViewNumbers = new Dictionary<int, int>();
 
-        /// <summary>Drops every room and other client, and disconnects the local client.</summary>
-        public static void Reset()
-        {
-            PhotonNetwork.ResetAll();
-        }
-
         /// <summary>Connects another client with this nickname; it is in no room yet.</summary>
         public static RemoteClient Connect(string nickName)
         {
