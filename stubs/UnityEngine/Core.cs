@@ -106,9 +106,9 @@ namespace UnityEngine
             {
                 return;
             }
-            bool was = activeInHierarchy;
+            bool wasActive = activeInHierarchy;
             active = value;
-            Host.ActiveChanged(this, was);
+            Host.ActiveChanged(this, wasActive);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

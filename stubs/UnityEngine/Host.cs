@@ -942,14 +942,14 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) => Load(Host.scenes.FindIndex(s => s.name == sceneName), sceneName);
         public static void LoadScene(int sceneBuildIndex) => Load(Host.scenes.FindIndex(s => s.index == sceneBuildIndex), "#" + sceneBuildIndex);
 
-        static void Load(int entry, string label)
+        static void Load(int index, string label)
         {
-            if (entry < 0)
+            if (index < 0)
             {
                 Debug.LogError("Scene '" + label + "' couldn't be loaded because it has not been added to the build settings");
                 return;
             }
-            Host.RequestScene(new Scene(Host.scenes[entry].name, Host.scenes[entry].index));
+            Host.RequestScene(new Scene(Host.scenes[index].name, Host.scenes[index].index));
         }
 
         internal static void RaiseLoaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);

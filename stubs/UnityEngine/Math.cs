@@ -73,9 +73,9 @@ namespace UnityEngine
             Vector3 change = ClampMagnitude(current - target, maxSpeed * smoothTime);
             Vector3 goal = target;
             target = current - change;
-            Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * decay;
-            Vector3 result = target + (change + temp) * decay;
+            Vector3 displacement = (currentVelocity + omega * change) * deltaTime;
+            currentVelocity = (currentVelocity - omega * displacement) * decay;
+            Vector3 result = target + (change + displacement) * decay;
             if (Dot(goal - current, result - goal) > 0 && deltaTime > 0)
             {
                 result = goal;
@@ -304,13 +304,13 @@ namespace UnityEngine
         public bool Raycast(Ray ray, out float enter)
         {
             float facing = Vector3.Dot(ray.direction, normal);
-            float from = -Vector3.Dot(ray.origin, normal) - distance;
+            float toPlane = -Vector3.Dot(ray.origin, normal) - distance;
             if (Math.Abs(facing) < 1e-6f)
             {
                 enter = 0;
                 return false;
             }
-            enter = from / facing;
+            enter = toPlane / facing;
             return enter > 0;
         }
     }
